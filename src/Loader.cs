@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Loader : MonoBehaviour {
+	void Start() {
+		Application.LoadLevel("MainMenu");
+	}
+}
