@@ -6,6 +6,8 @@ public class DailyContentLoader : MonoBehaviour
 {
 	private static string _dailyFeedCache;
 	
+	public string feedUrl = "http://203.0.113.10/Gravitron/Game/Today";
+	
 	public event EventHandler NewDailyContentAvailable;
 	
 	public static string DailyFeedCache
@@ -63,7 +65,7 @@ public class DailyContentLoader : MonoBehaviour
 	
 	private IEnumerator DownloadFeed()
 	{
-		string url = "http://203.0.113.10/Gravitron/Game/Today";
+		string url = feedUrl;
 		WWW www = new WWW(url);
 	
 		yield return www;
