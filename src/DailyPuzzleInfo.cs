@@ -10,6 +10,14 @@ public class DailyPuzzleInfo : PuzzleInfo
 
 	public DailyPuzzleInfo(Hashtable hashTable) : base(hashTable)
 	{
+		json = hashTable["j"] as string;
+	}
+	
+	public override Hashtable Save()
+	{
+		Hashtable hashTable = base.Save();
+		hashTable.Add("j", json);
+		return hashTable;
 	}
 	
 	public override string JSON

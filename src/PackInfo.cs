@@ -70,7 +70,7 @@ public class PackInfo {
         int size = puzzleInfoArray.Count;
         for(int i = 0; i < size; ++i) {
             Hashtable hashtable = (Hashtable)puzzleInfoArray[i];
-            packData.Add(new PuzzleInfo(hashtable));
+            packData.Add(hashtable.ContainsKey("j") ? new DailyPuzzleInfo(hashtable) : new PuzzleInfo(hashtable));
         }
         locked = System.Convert.ToBoolean(hashTable["l"]);
 		if (hashTable.ContainsKey("i")) {

@@ -65,7 +65,7 @@ public class PuzzleInfo
 		Load(hashTable);
 	}
 	
-	public Hashtable Save()
+	public virtual Hashtable Save()
 	{
 		Hashtable hashTable = new Hashtable();
 		hashTable.Add("n", name);
