@@ -42,6 +42,7 @@ public class PuzzleCleaner : MonoBehaviour
 				Debug.Log("Need to clean " + originalFileName + " - " + json);
 				EngineBoardGenerator.Load(json);
 				EngineBoardGenerator.Clean();
+				gameEngine.ReSolveBoard();
 				
 				// Save it out, reference original file name for new one
 				string savePath = string.Format("Assets/GeneratedPuzzles/SmartClean/{0}",originalFileName);
