@@ -1,5 +1,4 @@
 // Stands in for the MiniJSON utility: objects decode to Hashtable, arrays to ArrayList, numbers to double.
-using System;
 using System.Collections;
 using System.Globalization;
 using System.Text;
