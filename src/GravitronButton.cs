@@ -6,7 +6,7 @@
  * the button. Closed, the button is squeezed to nothing along x, together with whatever its owner
  * parents under it (its icon) and its collider, so it cannot be tapped; Open slides it back out to
  * full width, with a small overshoot when animated. scale is the owner's screen scale against the
- * 1536-wide layout; the parts are in layout units and follow the scale of the button's parent.
+ * 1536-wide layout: the parts are in layout units, and the button opens to that scale.
  */
 using System;
 using UnityEngine;
@@ -62,19 +62,20 @@ public class GravitronButton : MonoBehaviour
 
     public void Open(bool animated)
     {
+        Vector3 open = new Vector3(scale, scale, 1f);
         if (animated)
         {
-            transform.ScaleToLocal(Vector3.one, _duration, Prop_EasingEquations.EaseType.easeOutBack);
+            transform.ScaleToLocal(open, _duration, Prop_EasingEquations.EaseType.easeOutBack);
         }
         else
         {
-            transform.localScale = Vector3.one;
+            transform.localScale = open;
         }
     }
 
     public void Close(bool animated)
     {
-        Vector3 closed = new Vector3(0f, 1f, 1f);
+        Vector3 closed = new Vector3(0f, scale, 1f);
         if (animated)
         {
             transform.ScaleToLocal(closed, _duration, Prop_EasingEquations.EaseType.easeInBack);
