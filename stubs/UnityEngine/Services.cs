@@ -71,16 +71,21 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, JsonElement> _prefs;
+		static string _prefsPath;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
+		// Read again when the data folder changes, as for a host that plays several runs in one process.
 		static Dictionary<string, JsonElement> Prefs
 		{
 			get
 			{
-				if (_prefs == null)
+				if (_prefs == null || _prefsPath != FilePath)
+				{
+					_prefsPath = FilePath;
 					_prefs = File.Exists(FilePath)
 						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
 						: new Dictionary<string, JsonElement>();
+				}
 				return _prefs;
 			}
 		}
