@@ -28,6 +28,12 @@ namespace Game.Tests
 			return end < 0 ? output.Substring(at) : output.Substring(at, end + 1 - at);
 		}
 
+		// The first value of that field in an `inspect` printout.
+		static string Field(string inspected, string field)
+		{
+			return Regex.Match(inspected, "^ +" + field + ": (.*)$", RegexOptions.Multiline).Groups[1].Value.Trim('"');
+		}
+
 		// The board column of the hint hand (5 columns of 307 pixels from the left edge unless given), or -1 when none shows.
 		static int HandColumn(string shown, int left = 0, int tile = 307)
 		{
@@ -39,13 +45,13 @@ namespace Game.Tests
 		public void Job10_HintsSpendATokenShowTheHandFollowAndResolve()
 		{
 			// Pack2 level 2 (06_634877255290134623): the solution begins by dragging the platform in column 3 of
-			// the bottom row to column 4; dragging the one in column 2 to column 1 instead is a detour the
-			// solver thread undoes without a move back.
+			// the bottom row to column 4. After a detour (the one in column 2 dragged to column 1) the hint thread's
+			// new solution still begins so; without it the hint would be to drag the detoured platform back.
 			using Player player = new Player();
 			string output = player.Run("alert No\ntap Play Button\n" + Pack2 + "\n" + Level2 + "\ntap Hint Button\ninspect Solver Count\n"
 				+ "tap Use Solver Button\nshow\ndrag 767,419 460,419\nshow\ndrag 1075,419 1382,419\nshow\n"
 				+ "tap Hint Button\nshow\ntap Hint Button\nshow\ntap Next Button\ntap Hint Button\ninspect Solver Count");
-			Assert.Contains("text: \"3\"", After(output, "inspect Solver Count"));
+			Assert.Equal("3", Field(After(output, "inspect Solver Count"), "text"));
 			Assert.Equal(4, HandColumn(After(output, "show", 1)));
 			Assert.Equal(4, HandColumn(After(output, "show", 2)));
 			// Followed: the next move is the pawn's step onto the detoured platform, now in column 1.
@@ -54,7 +60,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("s_ActivateMenu", After(output, "tap Hint Button", 2) + After(output, "tap Hint Button", 3));
 			Assert.Equal(-1, HandColumn(After(output, "show", 4)));
 			Assert.Equal(1, HandColumn(After(output, "show", 5)));
-			Assert.Contains("text: \"2\"", After(output, "inspect Solver Count", 2));
+			Assert.Equal("2", Field(After(output, "inspect Solver Count", 2), "text"));
 		}
 
 		[Fact]
@@ -69,7 +75,7 @@ namespace Game.Tests
 			}
 			Assert.Equal(3, Regex.Matches(output, "Alert: Unable To Purchase Content").Count);
 			Assert.Contains("Alert: Unavailable | A video ad is currently unavailable", After(output, "tap Watch Ad Button"));
-			Assert.Contains("text: \"3\"", After(output, "inspect Solver Count"));
+			Assert.Equal("3", Field(After(output, "inspect Solver Count"), "text"));
 		}
 
 		[Fact]
@@ -105,7 +111,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job15_AboutOpensLinksRestoresAndResetsOnlyWhenConfirmed()
 		{
-			// Level 1's status rune is read after a restart, when the level tiles are made in order.
+			// Level 1's status rune, read after a restart, when the level tiles are made in order.
 			const string Rune = "tap Play Button\n" + Pack1 + "\ninspect Status Rune";
 			const string Reset = "\nback\nback\ntap About Button\ndrag 768,400 768,1800\ntap Reset Progress\nalert ";
 			using Player player = new Player();
@@ -120,8 +126,8 @@ namespace Game.Tests
 			Assert.Contains("OpenURL: http://bit.ly/RzjXwB", After(output, "tap Flower Warfare"));
 			Assert.Contains("Alert: Restore Transaction |", After(output, "tap Restore Purchases"));
 			Assert.Contains("Alert: Reset Progress |", After(output, "tap Reset Progress"));
-			Assert.Contains("m_Index: 2", After(player.Run(Rune + Reset + "Reset"), "inspect Status Rune"));
-			Assert.Contains("m_Index: 0", After(player.Run(Rune), "inspect Status Rune"));
+			Assert.Equal("2", Field(After(player.Run(Rune + Reset + "Reset"), "inspect Status Rune"), "m_Index"));
+			Assert.Equal("0", Field(After(player.Run(Rune), "inspect Status Rune"), "m_Index"));
 		}
 
 		[Fact]
@@ -137,6 +143,7 @@ namespace Game.Tests
 			Assert.Contains("Play Pack Select/Back Button [", After(output, "show", 3));
 			Assert.Contains("Main Menu/Container/Logo [", After(output, "show", 4));
 			Assert.Contains("Main Menu/Container/Logo [", After(output, "show", 5));
+			// The seventh back, on the main menu, asks to quit; after Exit the last command never runs.
 			Assert.Contains("Alert: Exit |", After(output, "back", 7));
 			Assert.Contains("Application.Quit", After(output, "alert Exit"));
 			Assert.DoesNotContain("Application.Quit", After(output, "alert Cancel"));
