@@ -8,8 +8,8 @@ public enum MoPubAdPlacement
 
 public class MoPubAndroid
 {
-	public static bool BannerCreated { get; private set; }
-	public static bool BannerHidden { get; private set; }
+	private static bool BannerCreated;
+	private static bool BannerHidden;
 
 	public static void createBanner(string adUnitId, MoPubAdPlacement placement) {
 		BannerCreated = true;
