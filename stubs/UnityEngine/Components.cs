@@ -141,9 +141,6 @@ namespace UnityEngine
 			}
 			if (best == null) return false;
 			hitInfo.transform = best.transform;
-			hitInfo.collider = best;
-			hitInfo.point = new Vector3(point.x, point.y, best.Depth);
-			hitInfo.distance = best.Depth - ray.origin.z;
 			return true;
 		}
 	}
