@@ -14,8 +14,7 @@ namespace Game.Tests
 	{
 		public const string ClosedFeed = "DailyContentLoader.feedUrl=http://127.0.0.1:9/Gravitron/Game/Today";
 		public readonly string Data = Directory.CreateTempSubdirectory("game-data-").FullName;
-		public string WorkingDirectory = Directory.GetCurrentDirectory();
-		public int TimeoutMilliseconds = 180000;
+		public string WorkingDirectory = AppContext.BaseDirectory;
 
 		// Starts the Player with the arguments, types the commands and returns everything it printed.
 		// Unless a run names its own feed, the daily feed points at a closed local port.
@@ -38,7 +37,7 @@ namespace Game.Tests
 			var errors = process.StandardError.ReadToEndAsync();
 			process.StandardInput.Write(commands + "\nquit\n");
 			process.StandardInput.Close();
-			if (!process.WaitForExit(TimeoutMilliseconds))
+			if (!process.WaitForExit(180000))
 			{
 				process.Kill(true);
 				throw new TimeoutException("Player did not finish: " + output.Result);

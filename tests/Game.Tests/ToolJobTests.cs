@@ -26,7 +26,7 @@ namespace Game.Tests
 			File.Copy(Path.Combine(GameResources, puzzle + ".txt"), Path.Combine(project, folder, (name ?? puzzle) + ".txt"));
 		}
 
-		static string[] Names(string project, string folder)
+		internal static string[] Names(string project, string folder)
 		{
 			return Directory.GetFiles(Path.Combine(project, folder)).Select(Path.GetFileNameWithoutExtension).OrderBy(n => n).ToArray();
 		}
@@ -37,7 +37,7 @@ namespace Game.Tests
 		}
 
 		// The puzzle file's stored solution has as many moves as its name says, each one legal, and wins.
-		static void AssertSolvesInItsMoveCount(string file)
+		internal static void AssertSolvesInItsMoveCount(string file)
 		{
 			EngineBoard board = new EngineBoard();
 			board.Load(File.ReadAllText(file), false);
@@ -60,42 +60,6 @@ namespace Game.Tests
 				move.ExecuteMove(board);
 			}
 			Assert.Equal(board.goal.platformIndex, board.player.platformIndex);
-		}
-
-		// Generation runs on the main thread until a board needs 9+ moves, then cleans it with unbounded
-		// re-solves: one puzzle takes from seconds to many minutes here, so this test runs only when
-		// GAME_SLOW_TESTS=1.
-		public sealed class SlowFactAttribute : FactAttribute
-		{
-			public SlowFactAttribute()
-			{
-				if (Environment.GetEnvironmentVariable("GAME_SLOW_TESTS") != "1") Skip = "one generated puzzle takes minutes; set GAME_SLOW_TESTS=1";
-			}
-		}
-
-		[SlowFact]
-		public void Job24_GeneratorWritesEachPuzzleRawAndCleanAndTheCleanOneSolvesInItsMoveCount()
-		{
-			using Player player = new Player { TimeoutMilliseconds = 3600000 };
-			string project = Project(player, Generated + "Original", Generated + "SmartClean/Resources");
-
-			// The tap generates a puzzle and saves it raw; a second later the clean one; Abort ends the loop.
-			string output = player.Run("tap Generate\nwait 2\ntap Abort\nwait 4", "PuzzleGenerator");
-
-			string[] names = Names(project, Generated + "Original");
-			Assert.Single(names);
-			Assert.Contains("Created Puzzle: " + names[0] + ".txt", output);
-			Assert.Equal(names, Names(project, Generated + "SmartClean/Resources"));
-			Assert.True(int.Parse(names[0].Split('_')[0]) >= 9);
-			string clean = Path.Combine(project, Generated + "SmartClean/Resources", names[0] + ".txt");
-			AssertSolvesInItsMoveCount(clean);
-			EngineBoard board = new EngineBoard();
-			board.Load(File.ReadAllText(clean), false);
-			Assert.True(board.rowCount >= board.columnCount);
-			// No shorter solution: the engine's search finds none within one move less.
-			EngineSolver solver = new EngineSolver(board) { maxSearchDepth = board.solution.Count - 1 };
-			solver.Solve();
-			Assert.Empty(solver.Solution);
 		}
 
 		[Fact]
@@ -255,6 +219,68 @@ namespace Game.Tests
 			Assert.Equal(new[] { "03_example, 3, 3, 4, 2, 1", "12_b, 12, 2147483647, -2147483648, 0, -1" },
 				Lines(project, "Assets/SessionReports/635000000000000000.csv"));
 			Assert.Equal(new[] { "05_x, 5, 5, 5, 1, 0" }, Lines(project, "Assets/SessionReports/635000000000000001.csv"));
+		}
+	}
+}
+
+namespace Game.Tests
+{
+	// The generator runs in this process: the test bounds it with the generator's own limits (a 5-move
+	// target on boards of at most 6 x 6), which the scene leaves at 9+ moves on up to 10 x 10, minutes a puzzle.
+	[Collection("In-process game")]
+	public class GeneratorJobTest
+	{
+		[Fact]
+		public void Job24_GeneratorWritesEachPuzzleRawAndCleanAndTheCleanOneSolvesInItsMoveCount()
+		{
+			string project = Directory.CreateTempSubdirectory("game-project-").FullName;
+			string folder = Directory.GetCurrentDirectory();
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			int minimum = EngineBoardGenerator.minimumMoveCount, maxSize = EngineBoardGenerator.maxBoardSize;
+			try
+			{
+				Directory.CreateDirectory(Path.Combine(project, "Assets/GeneratedPuzzles/Original"));
+				Directory.CreateDirectory(Path.Combine(project, "Assets/GeneratedPuzzles/SmartClean/Resources"));
+				Directory.SetCurrentDirectory(project);
+				Console.SetOut(output);
+				EngineBoardGenerator.minimumMoveCount = 5;
+				EngineBoardGenerator.maxBoardSize = 6;
+				// An Engine left by another test would clear the shared board when collected.
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				Program.Start(new[] { "--data", Path.Combine(project, "data"), "PuzzleGenerator" });
+				Program.Execute("tap Generate");
+				Program.Execute("wait 2");
+				Program.Execute("tap Abort");
+				Program.Execute("wait 4");
+			}
+			finally
+			{
+				Console.SetOut(console);
+				Directory.SetCurrentDirectory(folder);
+				EngineBoardGenerator.minimumMoveCount = minimum;
+				EngineBoardGenerator.maxBoardSize = maxSize;
+			}
+
+			string[] names = ToolJobTests.Names(project, "Assets/GeneratedPuzzles/Original");
+			Assert.NotEmpty(names);
+			Assert.Equal(names, ToolJobTests.Names(project, "Assets/GeneratedPuzzles/SmartClean/Resources"));
+			foreach (string name in names)
+			{
+				Assert.Contains("Created Puzzle: " + name + ".txt", output.ToString());
+				Assert.True(int.Parse(name.Split('_')[0]) >= 5);
+				string clean = Path.Combine(project, "Assets/GeneratedPuzzles/SmartClean/Resources", name + ".txt");
+				ToolJobTests.AssertSolvesInItsMoveCount(clean);
+				EngineBoard board = new EngineBoard();
+				board.Load(File.ReadAllText(clean), false);
+				Assert.True(board.rowCount >= board.columnCount);
+				// No shorter solution: the engine's search finds none within one move less.
+				EngineSolver solver = new EngineSolver(board) { maxSearchDepth = board.solution.Count - 1 };
+				solver.Solve();
+				Assert.Empty(solver.Solution);
+			}
+			Directory.Delete(project, true);
 		}
 	}
 }
