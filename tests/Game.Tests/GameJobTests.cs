@@ -1,5 +1,8 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -219,22 +222,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PackStatus_CompleteThenPerfect()
+		public void ShippedPuzzles_EachListedPuzzleWinsWithItsStoredSolutionInItsPerfectCount()
 		{
-			using Player player = new Player();
-			// All four Pack1 puzzles, the first in five moves (perfect 3): Complete; puzzle 1 again in three: Perfect.
-			string output = player.Run("alert No\ntap Play Button\ntap " + Pack1 + "\ntap " + Level(1) + "\n"
-				+ "tap " + Cell(1, 3) + "\ntap " + Cell(1, 2) + "\ntap " + Cell(1, 4) + "\nwait 1\ntap Next Perfect\n"
-				+ "drag " + Cell(1, 3) + " " + Cell(1, 1) + "\ntap " + Cell(1, 1) + "\ndrag " + Cell(1, 1) + " " + Cell(2, 1)
-				+ "\ntap " + Cell(3, 1) + "\nwait 1\ntap Next Complete\ntap " + Cell(3, 2) + "\nwait 1\ntap Next Complete\n"
-				+ SolvePuzzle4 + "tap Next Complete\nback\ninspect Completion Info\ninspect Pack Status\n"
-				+ "tap " + Pack1 + "\ntap " + Level(1) + "\ntap " + Cell(1, 4) + "\nwait 1\ntap Back Button\nback\ninspect Pack Status");
-			List<string> texts = Values(output, "inspect Completion Info", "text");
-			List<string> states = Values(output, "inspect Pack Status", "m_Index");
-			// The tiles come back recycled in another order: find Pack1's by its count.
-			int pack1 = texts.IndexOf("4 / 4");
-			Assert.Equal("2", states[pack1]);
-			Assert.Equal(new[] { "0", "0", "0", "3", "4", "4" }, states.Skip(6).OrderBy(v => v));
+			string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+			foreach (string pack in DataManager.packNames)
+				foreach (string name in File.ReadAllText(Path.Combine(resources, pack + ".txt")).Split('\n').Where(n => n.Length > 0))
+					ToolJobTests.AssertSolvesInItsMoveCount(File.ReadAllText(Path.Combine(resources, name + ".txt")), name);
+			Hashtable day = MiniJSON.jsonDecode(File.ReadAllText(Path.Combine(resources, "2013_02_01.txt"))) as Hashtable;
+			ArrayList names = (ArrayList)day["names"], puzzles = (ArrayList)day["puzzles"];
+			Assert.Equal(3, puzzles.Count);
+			for (int i = 0; i < names.Count; i++) ToolJobTests.AssertSolvesInItsMoveCount((string)puzzles[i], (string)names[i]);
 		}
 	}
 }

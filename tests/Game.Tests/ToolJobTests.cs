@@ -39,9 +39,14 @@ namespace Game.Tests
 		// The puzzle file's stored solution has as many moves as its name says, each one legal, and wins.
 		internal static void AssertSolvesInItsMoveCount(string file)
 		{
+			AssertSolvesInItsMoveCount(File.ReadAllText(file), Path.GetFileName(file));
+		}
+
+		internal static void AssertSolvesInItsMoveCount(string json, string file)
+		{
 			EngineBoard board = new EngineBoard();
-			board.Load(File.ReadAllText(file), false);
-			Assert.Equal(int.Parse(Path.GetFileName(file).Split('_')[0]), board.solution.Count);
+			board.Load(json, false);
+			Assert.Equal(int.Parse(file.Split('_')[0]), board.solution.Count);
 			foreach (EngineMove move in board.solution.ToArray())
 			{
 				EnginePawnMove step = move as EnginePawnMove;
