@@ -114,6 +114,18 @@ public class Prop_GestureRecognizer : MonoBehaviour, IComparable<Prop_GestureRec
         }
     }
 
+    /// <summary>
+    /// True while the recognizer follows a taken touch and its gesture has not ended or failed.
+    /// </summary>
+    protected bool Following
+    {
+        get
+        {
+            return enabled && gestureTouches.Count > 0
+                && state != Prop_GestureRecognizerState.Ended && state != Prop_GestureRecognizerState.Failed;
+        }
+    }
+
     protected bool HasTouchDown()
     {
         for (int i = 0; i < gestureTouches.Count; i++)

@@ -15,11 +15,7 @@ public class Prop_PanGestureRecognizer : Prop_GestureRecognizer
 
     public override void Evaluate()
     {
-        if (!enabled || gestureTouches.Count == 0)
-        {
-            return;
-        }
-        if (state == Prop_GestureRecognizerState.Ended || state == Prop_GestureRecognizerState.Failed)
+        if (!Following)
         {
             return;
         }

@@ -12,7 +12,7 @@ public class Prop_TapGestureRecognizer : Prop_GestureRecognizer
 {
     public override void Evaluate()
     {
-        if (!enabled || gestureTouches.Count == 0 || state != Prop_GestureRecognizerState.Possible)
+        if (!Following || state != Prop_GestureRecognizerState.Possible)
         {
             return;
         }
