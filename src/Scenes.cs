@@ -22,6 +22,8 @@ public static class Scenes
 		atlasManager.atlasData = Resources.Load("LumaLink_atlas", typeof(TextAsset)) as TextAsset;
 
 		new GameObject("PropRunTime").AddComponent<PropRunTime>();
+		// Made before the Background loads DataManager, so the window reads the best moves before a win records them.
+		CompletionWindow completionWindow = CreateCompletionWindow(null);
 
 		GameObject obj = new GameObject("Background");
 		BackgroundController background = obj.AddComponent<BackgroundController>();
@@ -43,7 +45,8 @@ public static class Scenes
 		GameController game = CreateController<GameController>("Game", 4);
 		CreateController<AboutController>("About", 5);
 
-		game.completionWindow = CreateCompletionWindow(game.transform);
+		game.completionWindow = completionWindow;
+		completionWindow.transform.parent = game.transform;
 		game.rater = CreatePuzzleRater(game.transform);
 
 		obj = new GameObject("Move Counter");

@@ -165,19 +165,21 @@ namespace Game.Tests
 			using Player player = new Player();
 			// Pack1 puzzle 2: the goal is not connected to the pawn's platforms. Puzzle 1: four platforms in
 			// row 1, the pawn on column 1, the goal on column 4, perfect 3.
+			string backAndForth = string.Concat(Enumerable.Repeat("tap " + Cell(1, 2) + "\ntap " + Cell(1, 3) + "\n", 3));
 			string output = player.Run("alert No\ntap Play Button\ntap " + Pack1 + "\ntap " + Level(2) + "\n"
 				+ "tap " + Cell(3, 1) + "\ninspect Move Counter\ntap Previous Button\n"
-				+ "tap " + Cell(1, 3) + "\ninspect Move Counter\nshow\ntap " + Cell(1, 2) + "\n"
-				+ "tap " + Cell(1, 4) + "\nwait 1\nshow\ninspect Title\ninspect Moves\n"
-				+ "tap Reload Button\ntap " + Cell(1, 4) + "\nwait 1\ninspect Title\ninspect Moves\ninspect Perfect");
+				+ "tap " + Cell(1, 3) + "\ninspect Move Counter\nshow\n" + backAndForth + "tap " + Cell(1, 2) + "\n"
+				+ "tap " + Cell(1, 4) + "\ninspect Moves\nwait 1\nshow\ninspect Title\ninspect Moves\n"
+				+ "tap Reload Button\ntap " + Cell(1, 4) + "\ninspect Moves\nwait 1\ninspect Title\ninspect Moves\ninspect Perfect");
 			Assert.Equal(new[] { "0/4", "2/3" }, Values(output, "inspect Move Counter", "text"));
 			List<string> shows = After(output, "show");
 			Assert.Contains("Game/GameBoard/Platform/Player [922 573 307 307]", shows[0]);
 			Assert.Contains("Game/GameBoard/Platform/Player [1229 573 307 307]", shows[1]);
 			Assert.Contains("Game/Completion Window/Completion Container/Info Frame [", shows[1]);
-			// Five moves: the plain title; the perfect three after a reload: the perfect title.
+			// Eleven moves: the plain title, the count running up from 0; the perfect three after a reload:
+			// the perfect title, the count running down from the best of 11.
 			Assert.Equal(new[] { "0", "1" }, Values(output, "inspect Title", "m_Index"));
-			Assert.Equal(new[] { "5", "3" }, Values(output, "inspect Moves", "text"));
+			Assert.Equal(new[] { "6", "11", "7", "3" }, Values(output, "inspect Moves", "text"));
 			Assert.Equal("3", Values(output, "inspect Perfect", "text")[0]);
 
 			// After a restart: Pack1 shows 1 of 4 solved and Incomplete, and puzzle 1 perfect.
