@@ -165,24 +165,58 @@ namespace Game.Tests
 			Touch(TouchPhase.Ended, 1164, 1700);
 			Assert.Equal(Vector2.zero, stick.Axis);
 
-			Program.Execute("tap 400 1000");
+			// The pad sends On while touched, Off on release.
+			Touch(TouchPhase.Began, 400, 1000);
+			Touch(TouchPhase.Stationary, 400, 1000);
+			Assert.Equal("On pad", receiver.calls.Last());
+			Touch(TouchPhase.Ended, 400, 1000);
+			Assert.Equal("Off pad", receiver.calls.Last());
 			Assert.Equal("press release button", padEvents);
-			Assert.Equal(new[] { "Off pad", "On pad" }, receiver.calls);
 
+			// A hold button alone, its message set as the Inspector would before Awake: a short press, a
+			// one-second hold (drawn pressed while held), a touch beside it; one message after each release.
+			GameObject lone = new GameObject("Lone Hold");
+			lone.SetActiveRecursively(false);
+			Prop_InterfaceButtonHold button = lone.AddComponent<Prop_InterfaceButtonHold>();
+			button.ScriptToCall = receiver.gameObject;
+			button.MethodToRun = "Run";
+			lone.SetActiveRecursively(true);
+			lone.transform.localPosition = new Vector3(1100, 400, -800);
+			button.AtlasNames.AddRange(hold.AtlasNames);
+			Run(0.1f);
 			receiver.calls.Clear();
-			Touch(TouchPhase.Began, 1100, 1000);
-			bool held = false;
-			for (int i = 0; i < 6; i++)
+			foreach (int frames in new[] { 3, 30 })
 			{
-				Touch(TouchPhase.Stationary, 1100, 1000);
-				held |= hold.State == Prop_GuiControlState.Active && Drawn(hold).width == 142;
+				Touch(TouchPhase.Began, 1100, 400);
+				for (int i = 1; i < frames; i++) Touch(TouchPhase.Stationary, 1100, 400);
+				Assert.True(frames == 3 || button.State == Prop_GuiControlState.Active);
+				Assert.Empty(receiver.calls);
+				Touch(TouchPhase.Ended, 1100, 400);
+				Run(0.1f);
+				Assert.Equal(new[] { "Run" }, receiver.calls);
+				Assert.Equal(Prop_GuiControlState.Normal, button.State);
+				receiver.calls.Clear();
 			}
-			Assert.True(held);
-			Assert.Contains("On hold-off", receiver.calls);
-			Assert.Contains("Run", receiver.calls);
-			Assert.DoesNotContain("Off hold-on", receiver.calls);
-			Touch(TouchPhase.Ended, 1100, 1000);
-			Assert.Equal("Off hold-on", receiver.calls.Last());
+			Touch(TouchPhase.Began, 1300, 400);
+			Touch(TouchPhase.Moved, 1100, 400);
+			Touch(TouchPhase.Ended, 1100, 400);
+			Run(0.1f);
+			Assert.Empty(receiver.calls);
+
+			// With HoldButtonHandling, its press and release pairs and the button follow each touch from the first.
+			for (int touch = 0; touch < 2; touch++)
+			{
+				Touch(TouchPhase.Began, 1100, 1000);
+				for (int i = 0; i < 6; i++) Touch(TouchPhase.Stationary, 1100, 1000);
+				Assert.Equal(new[] { "Off hold-on" }, receiver.calls);
+				Assert.Equal(Prop_GuiControlState.Active, hold.State);
+				Assert.Equal(142, Drawn(hold).width);
+				Touch(TouchPhase.Ended, 1100, 1000);
+				Run(0.1f);
+				Assert.Equal(new[] { "Off hold-on", "On hold-off", "Run" }, receiver.calls);
+				Assert.Equal(Prop_GuiControlState.Normal, hold.State);
+				receiver.calls.Clear();
+			}
 			Assert.DoesNotContain("Exception", output.ToString());
 		}
 
