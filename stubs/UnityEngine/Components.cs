@@ -40,21 +40,22 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material _material;
+		// One material a slot, sharedMaterial being slot 0; a set replaces the array, which copies may share.
+		Material[] _materials = new Material[1];
 		bool _instanced;
 
 		public bool enabled { get; set; } = true;
 
 		public Material sharedMaterial
 		{
-			get { return _material; }
-			set { _material = value; _instanced = false; }
+			get { return _materials[0]; }
+			set { Material[] slots = sharedMaterials; slots[0] = value; sharedMaterials = slots; }
 		}
 
 		public Material[] sharedMaterials
 		{
-			get { return new[] { _material }; }
-			set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
+			get { return (Material[])_materials.Clone(); }
+			set { _materials = value != null && value.Length > 0 ? (Material[])value.Clone() : new Material[1]; _instanced = false; }
 		}
 
 		// As in Unity, reading material gives this renderer its own copy.
@@ -62,12 +63,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (_material != null && !_instanced)
+				if (sharedMaterial != null && !_instanced)
 				{
-					_material = new Material { name = _material.name + " (Instance)", color = _material.color, mainTexture = _material.mainTexture };
+					sharedMaterial = new Material { name = sharedMaterial.name + " (Instance)", color = sharedMaterial.color, mainTexture = sharedMaterial.mainTexture };
 					_instanced = true;
 				}
-				return _material;
+				return sharedMaterial;
 			}
 			set { sharedMaterial = value; }
 		}

@@ -281,17 +281,17 @@ namespace Game.Tests
 			Assert.Equal(9, created);
 			Assert.Equal(new Vector3(100, 800, 0), area.GetComponentsInChildren<Prop_InterfaceTile>().Single(t => t.Index == 9).transform.position);
 
-			GameObject shape = new GameObject("Shape");
-			shape.AddComponent<MeshRenderer>();
-			Prop_MaterialLoader loader = shape.AddComponent<Prop_MaterialLoader>();
-			loader.MaterialNames = new[] { "Text Blue" };
-			loader.MaterialName = "Text White";
-			loader.UpdateMaterial();
-			Assert.Equal("Text White", shape.renderer.sharedMaterial.name);
-			Prop_MaterialLoaderMulti multi = shape.AddComponent<Prop_MaterialLoaderMulti>();
-			multi.MaterialNames = new[] { "Text Clear" };
-			multi.UpdateMaterial();
-			Assert.Equal("Text Clear", shape.renderer.sharedMaterial.name);
+			// A material manager's Start has the loaders fill their renderers: one material, and two slots.
+			GameObject plain = new GameObject("Plain");
+			plain.AddComponent<MeshRenderer>();
+			plain.AddComponent<Prop_MaterialLoader>().materialName = "Text White";
+			GameObject twoSlots = new GameObject("Two Slots");
+			twoSlots.AddComponent<MeshRenderer>().sharedMaterials = new Material[2];
+			twoSlots.AddComponent<Prop_MaterialLoaderMulti>().MaterialNames = new[] { "Text Blue", "Text Clear" };
+			new GameObject("Material Manager").AddComponent<Prop_MaterialManager>();
+			Run(0.1f);
+			Assert.Equal("Text White", plain.renderer.sharedMaterial.name);
+			Assert.Equal(new[] { "Text Blue", "Text Clear" }, twoSlots.renderer.sharedMaterials.Select(m => m.name));
 			Assert.DoesNotContain("Exception", output.ToString());
 		}
 
