@@ -6,20 +6,14 @@ using UnityEngine;
 public class AmazonIAPManager : MonoBehaviour
 {
 	public static event Action<string> purchaseFailedEvent;
-	public static event Action<AmazonReceipt> purchaseSuccessfulEvent;
 #pragma warning disable 0067
+	public static event Action<AmazonReceipt> purchaseSuccessfulEvent;
 	public static event Action<List<string>, List<AmazonReceipt>> purchaseUpdatesRequestSuccessfulEvent;
 #pragma warning restore 0067
 
 	internal static void RaisePurchaseFailed(string reason) {
 		if(purchaseFailedEvent != null) {
 			purchaseFailedEvent(reason);
-		}
-	}
-
-	internal static void RaisePurchaseSuccessful(AmazonReceipt receipt) {
-		if(purchaseSuccessfulEvent != null) {
-			purchaseSuccessfulEvent(receipt);
 		}
 	}
 }

@@ -6,8 +6,8 @@ using UnityEngine;
 
 public static class EncryptedPlayerPrefs
 {
-	private static readonly byte[] aesKey = Encoding.UTF8.GetBytes("Gr4v1tr0nPr3fsK3");
-	private static readonly byte[] iv = Encoding.UTF8.GetBytes("Gr4v1tr0nPr3fsIV");
+	private static readonly byte[] aesKey = Encoding.UTF8.GetBytes("StandInPrefsKey1");
+	private static readonly byte[] iv = Encoding.UTF8.GetBytes("StandInPrefsIV01");
 
 	public static bool HasKey(string key) {
 		return PlayerPrefs.HasKey(Hash(key));

@@ -5,9 +5,9 @@ using UnityEngine;
 public class IABAndroidManager : MonoBehaviour
 {
 	public static event Action<bool> billingSupportedEvent;
-	public static event Action<string, string> purchaseSucceededEvent;
 	public static event Action<string, string> purchaseFailedEvent;
 #pragma warning disable 0067
+	public static event Action<string, string> purchaseSucceededEvent;
 	public static event Action<string, string> purchaseCancelledEvent;
 	public static event Action transactionsRestoredEvent;
 	public static event Action<string> transactionRestoreFailedEvent;
@@ -16,12 +16,6 @@ public class IABAndroidManager : MonoBehaviour
 	internal static void RaiseBillingSupported(bool isSupported) {
 		if(billingSupportedEvent != null) {
 			billingSupportedEvent(isSupported);
-		}
-	}
-
-	internal static void RaisePurchaseSucceeded(string productId, string developerPayload) {
-		if(purchaseSucceededEvent != null) {
-			purchaseSucceededEvent(productId, developerPayload);
 		}
 	}
 

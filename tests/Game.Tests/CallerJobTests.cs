@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using Engines.Gravitron;
 using UnityEngine;
 using Xunit;
@@ -29,7 +31,6 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			IABAndroid.paidInTests = false;
 			Input.touches = new Touch[0];
 			Console.SetOut(console);
 			Directory.Delete(data, true);
@@ -447,13 +448,23 @@ namespace Game.Tests
 		[Fact]
 		public void Billing_PaidPurchasesUnlockThePackAddTokensRemoveTheBannerAndAreSaved()
 		{
+			// The store's answer that the purchase the game last asked for went through, raised as the billing
+			// plug-in raises it (its stand-in answers unpaid); then the game runs on a second.
+			Action storePaid = () =>
+			{
+				string productId = Regex.Matches(output.ToString(), @"IAB: purchaseProduct (\S+) ->").Last().Groups[1].Value;
+				Delegate succeeded = (Delegate)typeof(IABAndroidManager).GetField("purchaseSucceededEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+				succeeded.DynamicInvoke(productId, string.Empty);
+				Run(1);
+			};
 			Start();
-			IABAndroid.paidInTests = true;
 			Program.Execute("alert No");
 			Program.Execute("tap Play Button");
 			List<string> packs = Player.Centres(Show(), "Level Pack/Background");
 			Assert.True(DataManager.puzzlePacks[2].locked);
 			Program.Execute("tap " + packs[2]);
+			Assert.True(DataManager.puzzlePacks[2].locked);
+			storePaid();
 			Assert.False(DataManager.puzzlePacks[2].locked);
 			Assert.Equal(PackStatus.Unplayed, DataManager.puzzlePacks[2].status);
 			Assert.False(AdManager.showAds);
@@ -464,9 +475,9 @@ namespace Game.Tests
 			Program.Execute("tap " + Player.Centres(Show(), "Level Selector")[0]);
 			Program.Execute("tap Hint Button");
 			Program.Execute("tap Small Solver Pack");
+			storePaid();
 			Assert.Equal(8, DataManager.SolversAvailable);
 
-			IABAndroid.paidInTests = false;
 			Start();
 			Assert.False(DataManager.puzzlePacks[2].locked);
 			Assert.True(DataManager.puzzlePacks[4].locked);
