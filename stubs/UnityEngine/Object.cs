@@ -115,10 +115,9 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			// As in Unity, a serialized array field that the class leaves unset starts empty.
-			for (Type t = type; t != typeof(Component); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.FieldType.IsArray && f.GetValue(c) == null && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false)))
-						f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			foreach (FieldInfo f in PlayerLoop.FieldsOf(type))
+				if (f.FieldType.IsArray && f.GetValue(c) == null && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false)))
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 			components.Add(c);
 			BoxCollider box = c as BoxCollider;
 			MeshFilter filter = GetComponent<MeshFilter>();

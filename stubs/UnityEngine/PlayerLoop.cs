@@ -199,6 +199,14 @@ namespace UnityEngine
 			started.Remove(comp);
 		}
 
+		// The instance fields a component type declares, from the type up to Component.
+		internal static IEnumerable<FieldInfo> FieldsOf(Type type)
+		{
+			for (Type t = type; t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					yield return f;
+		}
+
 		internal static MethodInfo FindMethod(Type type, string name, int parameters)
 		{
 			string key = type.FullName + "." + name + "/" + parameters;
@@ -327,9 +335,8 @@ namespace UnityEngine
 
 		static void CopyFields(Object source, Component target, Dictionary<Object, Object> map)
 		{
-			for (Type t = source.GetType(); t != typeof(Component); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(target, Remap(f.GetValue(source), map));
+			foreach (FieldInfo f in PlayerLoop.FieldsOf(source.GetType()))
+				f.SetValue(target, Remap(f.GetValue(source), map));
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)
