@@ -381,7 +381,7 @@ public class Prop_GestureManager : MonoBehaviour
                 for (int i = 0; i < raycastCameras.Count; i++)
                 {
                     RaycastHit hit;
-                    Ray r = raycastCameras[i].ScreenPointToRay(Input.mousePosition);
+                    Ray r = raycastCameras[i].ScreenPointToRay(index < 3 ? Input.mousePosition : (Vector3)simulatedTouchPoint);
                     gestureTouch.hitSuccess = Physics.Raycast(r, out hit, Mathf.Infinity, layerMasks[i].value);
                     gestureTouch.hit = hit;
                     if (gestureTouch.hitSuccess)
