@@ -108,7 +108,6 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
     protected override void Start()
     {
         base.Start();
-        _halfWidth = Width * 0.5f;
         var panRecognizer = FindOrAdd<Prop_PanGestureRecognizer>(gameObject);
         panRecognizer.gestureRecognizerEventHandler = OnJoyStickPan;
         panRecognizer.requireCollision = true;
@@ -130,6 +129,7 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
             JoyStickThumbSprite.UpdateMesh();
             JoyStickThumbSprite.renderer.sharedMaterial = DefaultMaterial;
         }
+        _halfWidth = Width * 0.5f;
         var sphereCollider = gameObject.GetComponent<SphereCollider>();
         sphereCollider.radius = _halfWidth;
         var offset = Vector3.zero;

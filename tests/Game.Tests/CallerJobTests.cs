@@ -128,7 +128,7 @@ namespace Game.Tests
 
 			Prop_InterfaceJoyStick stick = Create<Prop_InterfaceJoyStick>("Stick", 1100, 1700, "TileOff", "Pawn");
 			stick.DefaultMaterial = atlas;
-			stick.Size = new Vector2(256, 256); // the size the Inspector holds: Start takes its half width before UpdateDisplay
+			stick.Size = new Vector2(100, 100); // a size the Inspector holds; the base frame's 256 gives the half width
 
 			Prop_InterfaceTouchPad pad = Create<Prop_InterfaceTouchPad>("Pad", 400, 1000, "SolverOff", "SolverOn", "SolverGlow", "SolverOff");
 			pad.ScriptToCall = receiver.gameObject;
