@@ -164,6 +164,9 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem {
 		float maxHeight = Mathf.Max(Mathf.Max(this.MinimumTrackSprite.Height, this.MaximumTrackSprite.Height), this.ThumbSprite.Height);
 		this._maxWidth = Mathf.Max(Mathf.Max(this.MinimumTrackSprite.Width, this.MaximumTrackSprite.Width), this.ThumbSprite.Width);
 		this._maxValue = Mathf.Max(this._maxWidth / 2.0f, 1.0f);
+		Vector3 pos = this.Thumb.localPosition;
+		pos.x = (this._sliderValue * (this._maxValue * 2.0f)) - this._maxValue;
+		this.Thumb.localPosition = pos;
 		
 		switch(this.AnchorPoint) {
 			case AnchorPoint.TopLeft:

@@ -157,6 +157,11 @@ namespace Game.Tests
 			Assert.Equal(1f, slider.SliderValue);
 			Assert.True(sliderCalls > 0);
 			Assert.Equal(256, Drawn(slider.GetComponentsInChildren<Prop_InterfaceSprite>()[0]).width);
+			// A value set before Start puts the thumb on the track that Start lays out.
+			Prop_InterfaceSlider early = Create<Prop_InterfaceSlider>("Early Slider", 400, 1400, "TileOn", "TileOff", "Pawn");
+			early.SliderValue = 1f;
+			Run(0.1f);
+			Assert.Equal(128, early.transform.Find("Container/Thumb").localPosition.x);
 
 			Touch(TouchPhase.Began, 1100, 1700);
 			Touch(TouchPhase.Moved, 1130, 1700);
