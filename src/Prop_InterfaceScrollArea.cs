@@ -48,7 +48,6 @@ public class Prop_InterfaceScrollArea : Prop_InterfaceItem
                 return _panRecognizer;
             }
             _panRecognizer = this.FindOrAdd<Prop_PanGestureRecognizer>(this.gameObject);
-            _panRecognizer.gestureRecognizerEventHandler += OnPan;
             return _panRecognizer;
         }
     }
@@ -111,6 +110,7 @@ public class Prop_InterfaceScrollArea : Prop_InterfaceItem
     {
         base.Start();
         PanRecognizer.enabled = true;
+        PanRecognizer.gestureRecognizerEventHandler += OnPan;
         this.UpdateOrigin();
         this.UpdateRange();
     }

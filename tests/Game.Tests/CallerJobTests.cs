@@ -223,6 +223,21 @@ namespace Game.Tests
 				Assert.Equal(Prop_GuiControlState.Normal, hold.State);
 				receiver.calls.Clear();
 			}
+
+			// A scroll area whose pan recognizer was set in the Inspector follows a drag.
+			GameObject scroll = new GameObject("Scroll");
+			scroll.SetActiveRecursively(false);
+			Prop_InterfaceScrollArea area = scroll.AddComponent<Prop_InterfaceScrollArea>();
+			typeof(Prop_InterfaceScrollArea).GetField("_panRecognizer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(area, scroll.AddComponent<Prop_PanGestureRecognizer>());
+			scroll.SetActiveRecursively(true);
+			scroll.transform.localPosition = new Vector3(768, 1024, 0);
+			area.Size = new Vector2(1536, 2048);
+			area.ScrollSize = new Vector2(1536, 4096);
+			Run(0.1f);
+			Touch(TouchPhase.Began, 100, 1000);
+			Touch(TouchPhase.Moved, 100, 1100);
+			Assert.Equal(new Vector2(0, 100), area.Offset);
+			Touch(TouchPhase.Ended, 100, 1100);
 			Assert.DoesNotContain("Exception", output.ToString());
 		}
 
