@@ -102,8 +102,8 @@ public class Prop_InterfaceCard : Prop_InterfaceItem
         {
             topLeftY = 0f;
         }
-        float topRightX = topLeftX + Width;
-        float bottomLeftY = topLeftY + Height;
+        float topRightX = topLeftX + Size.x;
+        float bottomLeftY = topLeftY + Size.y;
         vertices[0] = new Vector3(topLeftX, topLeftY, 0f);
         vertices[1] = new Vector3(topRightX, topLeftY, 0f);
         vertices[2] = new Vector3(topLeftX, bottomLeftY, 0f);

@@ -255,6 +255,9 @@ namespace Game.Tests
 			card.CreateCard();
 			Assert.Equal(new Rect(-160, -60, 320, 120), Drawn(card));
 			Assert.Equal(new Vector2(320f / 4096, 1), card.GetComponent<MeshFilter>().sharedMesh.uv[3]);
+			card.transform.localScale = new Vector3(2, 2, 1);
+			card.CreateCard();
+			Assert.Equal(new Rect(-320, -120, 640, 240), Drawn(card));
 
 			Prop_InterfaceNumber number = Create<Prop_InterfaceNumber>("Number", 700, 1400, "Black", "Black", "About", "Black", "Play", "Black", "Black", "Black", "Black", "Black");
 			number.DefaultMaterial = atlas;
