@@ -47,10 +47,10 @@ public class Prop_MaterialLoader : MonoBehaviour
 
     public string MaterialName
     {
-        // Reads the public field. The setter also writes the serialized copy and the first entry
-        // of _materialNames, so the array takes the new name for slot 0.
+        // Reads the public field. The setter also writes the serialized copy and, when
+        // _materialNames has entries, the first one, so the array takes the new name for slot 0.
         get { return materialName; }
-        set { _materialName = value; materialName = value; _materialNames[0] = value;}
+        set { _materialName = value; materialName = value; if (_materialNames.Length > 0) _materialNames[0] = value;}
     }
 
     public string[] MaterialNames

@@ -308,7 +308,7 @@ namespace Game.Tests
 			// A material manager's Start has the loaders fill their renderers: one material, and two slots.
 			GameObject plain = new GameObject("Plain");
 			plain.AddComponent<MeshRenderer>();
-			plain.AddComponent<Prop_MaterialLoader>().materialName = "Text White";
+			plain.AddComponent<Prop_MaterialLoader>().MaterialName = "Text White";
 			GameObject twoSlots = new GameObject("Two Slots");
 			twoSlots.AddComponent<MeshRenderer>().sharedMaterials = new Material[2];
 			twoSlots.AddComponent<Prop_MaterialLoaderMulti>().MaterialNames = new[] { "Text Blue", "Text Clear" };
