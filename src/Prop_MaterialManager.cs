@@ -119,14 +119,14 @@ public class Prop_MaterialManager : MonoBehaviour
         Material mat = Resources.Load( rName, typeof(Material)) as Material;
          
         // We don't want to fail if it's not found, so check for this.
-        // Retina and iPhone5 targets fall back to the postFix of the
+        // Large, medium and iPhone5 targets fall back to the postFix of the
         // lower resolution targets, and finally to the plain name.
-        if (mat == null && Target == TARGET.iPadRetina) {
-            rName = string.Format("{0}{1}", s, TargetPostFix( TARGET.iPad ));
+        if (mat == null && Target == TARGET.large) {
+            rName = string.Format("{0}{1}", s, TargetPostFix( TARGET.medium ));
             mat = Resources.Load( rName, typeof(Material)) as Material;
         }
-        if (mat == null && Target == TARGET.iPhoneRetina) {
-            rName = string.Format("{0}{1}", s, TargetPostFix( TARGET.iPhone ));
+        if (mat == null && Target == TARGET.medium) {
+            rName = string.Format("{0}{1}", s, TargetPostFix( TARGET.small ));
             mat = Resources.Load( rName, typeof(Material)) as Material;
         }
         if (mat == null && Target == TARGET.iPhone5) {

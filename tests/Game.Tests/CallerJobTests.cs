@@ -316,6 +316,14 @@ namespace Game.Tests
 			Run(0.1f);
 			Assert.Equal("Text White", plain.renderer.sharedMaterial.name);
 			Assert.Equal(new[] { "Text Blue", "Text Clear" }, twoSlots.renderer.sharedMaterials.Select(m => m.name));
+
+			// From an Assets/Resources folder: a material with only its medium (~ipad) variant.
+			string folder = Directory.GetCurrentDirectory(), res = Directory.CreateDirectory(data + "/Assets/Resources").FullName;
+			File.WriteAllText(res + "/Medium~ipad.mat", "");
+			Directory.SetCurrentDirectory(data);
+			Material medium = Prop_MaterialManager.Instance.MaterialForKey("Medium");
+			Directory.SetCurrentDirectory(folder);
+			Assert.Equal("Medium~ipad", medium?.name);
 			Assert.DoesNotContain("Exception", output.ToString());
 		}
 
