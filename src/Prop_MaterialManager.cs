@@ -156,8 +156,8 @@ public class Prop_MaterialManager : MonoBehaviour
     {
         // Picks the largest target that is not above the screen's smaller side. For example, at
         // 1080x1920 the smaller side 1080 is below 1536 but at least 768, so the target is medium
-        // with a scale of 1080/768 = 1.40625. Below 320 no target matches and _target stays
-        // unknown.
+        // with a scale of 1080/768 = 1.40625. Below 320 no target matches, _target stays
+        // unknown and the scale 1.
         int smallestDimension = Mathf.Min(Screen.width,Screen.height);
         TARGET[] targets = {TARGET.large,TARGET.medium,TARGET.small};
         
@@ -170,7 +170,7 @@ public class Prop_MaterialManager : MonoBehaviour
             }
         }
 
-        _scaleFactor = smallestDimension == (int)_target ? 1.0f : (float)smallestDimension/(float)_target;
+        _scaleFactor = smallestDimension == (int)_target || _target == TARGET.unknown ? 1.0f : (float)smallestDimension/(float)_target;
     }
     /// <summary>
     /// This walks through all elements of the type Prop_MaterialLoader and Prop_MaterialLoaderMulti
