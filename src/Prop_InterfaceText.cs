@@ -33,6 +33,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 		set {
 			this._fontAsset = value;
 			this.font = value;
+			this._fontData = null;
 		}
 	}
 	
@@ -403,7 +404,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 					numRect++;
 					lPos.x += ((curChar.Advance * this.CharacterSpacing) * this.CharacterSize);
 					if(word.Count > 0) {
-						lPos.x += this.Kerning(curChar.id, ((Prop_AtlasCharacter) word[0]).id);
+						lPos.x += this.Kerning(curChar.id, ((Prop_AtlasCharacter) word[0]).id) * this.CharacterSpacing * this.CharacterSize;
 					}
 				}
 				lPos.x += ((this.FontData.SpaceWidth * this.CharacterSpacing) * this.CharacterSize);
@@ -416,7 +417,8 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 			normals[x] = Vector3.forward;
 		}
 		
-		Mesh mesh = new Mesh();
+		Mesh mesh = (base.GetComponent<MeshFilter>() as MeshFilter).mesh;
+		mesh.Clear();
 		mesh.vertices = verts;
 		mesh.triangles = tris;
 		mesh.uv = uvs;

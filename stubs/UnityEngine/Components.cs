@@ -13,6 +13,7 @@ namespace UnityEngine
 		public int[] triangles { get; set; } = new int[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Bounds bounds { get { return Bounds.FromPoints(_vertices); } }
+		public void Clear() { _vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; normals = new Vector3[0]; }
 	}
 
 	public class MeshFilter : Component

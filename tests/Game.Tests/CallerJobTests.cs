@@ -317,13 +317,29 @@ namespace Game.Tests
 			Assert.Equal("Text White", plain.renderer.sharedMaterial.name);
 			Assert.Equal(new[] { "Text Blue", "Text Clear" }, twoSlots.renderer.sharedMaterials.Select(m => m.name));
 
-			// From an Assets/Resources folder: a material with only its medium (~ipad) variant.
+			// From an Assets/Resources folder: a material with only its medium (~ipad) variant, and two fonts.
 			string folder = Directory.GetCurrentDirectory(), res = Directory.CreateDirectory(data + "/Assets/Resources").FullName;
 			File.WriteAllText(res + "/Medium~ipad.mat", "");
+			File.WriteAllText(res + "/Narrow.fnt", "common lineHeight=10\nchar id=65 width=10 height=10 xadvance=10");
+			File.WriteAllText(res + "/Wide.fnt", "common lineHeight=10\nchar id=65 width=20 height=10 xadvance=20\nkerning first=65 second=65 amount=-4");
 			Directory.SetCurrentDirectory(data);
 			Material medium = Prop_MaterialManager.Instance.MaterialForKey("Medium");
+			TextAsset narrow = (TextAsset)Resources.Load("Narrow"), wide = (TextAsset)Resources.Load("Wide");
 			Directory.SetCurrentDirectory(folder);
 			Assert.Equal("Medium~ipad", medium?.name);
+
+			// A text keeps its mesh, lays out in a font given later and scales kerning with its characters.
+			Prop_InterfaceText text = new GameObject("Text").AddComponent<Prop_InterfaceText>();
+			text.FontAsset = narrow;
+			text.Text = "A";
+			Mesh mesh = text.GetComponent<MeshFilter>().sharedMesh;
+			text.FontAsset = wide;
+			text.Text = "AA";
+			Assert.Equal(36, Drawn(text).width);
+			Assert.Same(mesh, text.GetComponent<MeshFilter>().sharedMesh);
+			text.CharacterSize = 2;
+			text.Text = "AA";
+			Assert.Equal(72, Drawn(text).width);
 			Assert.DoesNotContain("Exception", output.ToString());
 		}
 
