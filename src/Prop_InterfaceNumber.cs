@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [AddComponentMenu("Propulsion/GUI/Number")]
@@ -81,7 +82,7 @@ public class Prop_InterfaceNumber : Prop_InterfaceAtlasItem
         _sprites.Clear();
         this.sprites.Clear();
         _containter = null;
-        foreach (Transform obj in transform)
+        foreach (Transform obj in transform.Cast<Transform>().ToList())
         {
             GameObject.DestroyImmediate(obj.gameObject, true);
         }
