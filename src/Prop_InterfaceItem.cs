@@ -307,7 +307,7 @@ public class Prop_InterfaceItem : MonoBehaviour
             }
             if (AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.MiddleMiddle || AnchorPoint == AnchorPoint.MiddleRight)
             {
-                return Position.y + Mathf.Floor(Height * 0.5f);
+                return Position.y + Mathf.Ceil(Height * 0.5f);
             }
             return Position.y + Height;
         }
