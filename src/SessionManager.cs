@@ -108,9 +108,15 @@ public class SessionManager
     {
         if (File.Exists(SessionPath))
         {
-            // Only the file is deleted; the sessions already in memory are untouched and would be
-            // written back by the next Save.
             File.Delete(SessionPath);
+        }
+        // The sessions in memory go too, so the next Save cannot write them back; the open session
+        // stays, as its handlers look it up.
+        SessionInfo current = CurrentSession;
+        sessions.Clear();
+        if (current != null)
+        {
+            sessions.Add(sessionStart, current);
         }
     }
 

@@ -517,5 +517,17 @@ namespace Game.Tests
 			Assert.False(PlayerPrefs.HasKey("savedData"));
 			Assert.Contains("\"Pack2\"", EncryptedPlayerPrefs.GetString("SavedPacks", ""));
 		}
+
+		[Fact]
+		public void SessionManager_ResetKeepsEarlierSessionsOutOfTheNextSave()
+		{
+			string file = Path.Combine(data, "SessionInfo.txt");
+			File.WriteAllText(file, "{\"keys\":[\"635000000000000000\"],\"values\":[{\"keys\":[],\"values\":[]}]}");
+			Start();
+			SessionManager.ResetSessionData();
+			SessionManager.Save(); // as the next rating does
+			Assert.DoesNotContain("635000000000000000", File.ReadAllText(file));
+			Assert.Contains(SessionManager.sessionStart, File.ReadAllText(file));
+		}
 	}
 }
