@@ -99,8 +99,9 @@ public class SessionManager
         GameController.LevelCompleted -= OnLevelCompleted;
         PuzzleRater.LevelRated -= OnLevelRated;
 
-        // The session stays in the dictionary and nothing is saved here; the file holds whatever
-        // the last rating's Save wrote.
+        // The session stays in the dictionary and is saved, so move counts recorded after the last
+        // rating reach the file.
+        Save();
         sessionStart = null;
     }
 
@@ -147,8 +148,8 @@ public class SessionManager
     {
         RaterLevelInfo info = GetLevelInfo(e.LevelName);
         info.rating = e.Rating;
-        // The file is rewritten only on ratings, so move counts recorded after the last rating are
-        // not persisted until a later rating.
+        // The file is rewritten on ratings and at EndSession, so move counts recorded after the last
+        // rating are not persisted until a later rating or the session's end.
         Save();
     }
 }
