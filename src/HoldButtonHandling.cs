@@ -99,7 +99,7 @@ public class HoldButtonHandling : MonoBehaviour {
 
       if (gestureRecognizer.state == Prop_GestureRecognizerState.Ended) {
         if (ScriptToCall) {
-          ScriptToCall.SendMessage(MethodToRunOff, VariableToPassOn, SendMessageOptions.DontRequireReceiver);
+          ScriptToCall.SendMessage(MethodToRunOff, VariableToPassOff, SendMessageOptions.DontRequireReceiver);
         }
         this.InterfaceButton.OnButtonHold(gestureRecognizer);
         return;
@@ -107,7 +107,7 @@ public class HoldButtonHandling : MonoBehaviour {
 
       if (gestureRecognizer.state != Prop_GestureRecognizerState.Ended && tapped) {
         if (ScriptToCall) {
-          ScriptToCall.SendMessage(MethodToRunOn, VariableToPassOff, SendMessageOptions.DontRequireReceiver);
+          ScriptToCall.SendMessage(MethodToRunOn, VariableToPassOn, SendMessageOptions.DontRequireReceiver);
         }
         this.InterfaceButton.OnButtonHold(gestureRecognizer);
       } else if (gestureRecognizer.state != Prop_GestureRecognizerState.Ended && !tapped) {

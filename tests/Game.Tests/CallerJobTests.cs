@@ -209,12 +209,12 @@ namespace Game.Tests
 			{
 				Touch(TouchPhase.Began, 1100, 1000);
 				for (int i = 0; i < 6; i++) Touch(TouchPhase.Stationary, 1100, 1000);
-				Assert.Equal(new[] { "Off hold-on" }, receiver.calls);
+				Assert.Equal(new[] { "Off hold-off" }, receiver.calls);
 				Assert.Equal(Prop_GuiControlState.Active, hold.State);
 				Assert.Equal(142, Drawn(hold).width);
 				Touch(TouchPhase.Ended, 1100, 1000);
 				Run(0.1f);
-				Assert.Equal(new[] { "Off hold-on", "On hold-off", "Run" }, receiver.calls);
+				Assert.Equal(new[] { "Off hold-off", "On hold-on", "Run" }, receiver.calls);
 				Assert.Equal(Prop_GuiControlState.Normal, hold.State);
 				receiver.calls.Clear();
 			}
