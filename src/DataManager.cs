@@ -317,9 +317,9 @@ public class DataManager {
 				CurrentPack.UpdateStatus();
 			}
 		
-			// Only pack indices above zero log moves over perfect; other values log one event per
-			// level number.
-			if (selectedPack > 0) {
+			// Every pack but the tutorial (index 0) logs moves over perfect, the daily pack (-1)
+			// included; the tutorial logs one event per level number.
+			if (selectedPack != 0) {
 				Dictionary<string, string> movesParams = new Dictionary<string, string>();
 				// With perfect 8 and 11 moves, "3" is logged.
 				int num = e.MoveCount - puzzle.perfect;
