@@ -132,7 +132,7 @@ public class PackInfo {
     }
 
     private void DailyAnalytics(PackStatus oldStatus, float oldCompletion) {
-        if(oldStatus != PackStatus.Complete && status == PackStatus.Complete) { // First complete
+        if(oldCompletion < 1.0f && completedPuzzles == puzzleCount) { // First complete, perfect or not
             Flurry.LogEvent("dp_DailyComplete", false);
         }
     }
@@ -167,6 +167,10 @@ public class PackInfo {
     }
 
     private void HandleFlurryAnalytics(PackStatus oldStatus, float oldCompletion) {
-        BundledAnalytics(oldStatus, oldCompletion);
+        if(this == DataManager.DailyPack) {
+            DailyAnalytics(oldStatus, oldCompletion);
+        } else {
+            BundledAnalytics(oldStatus, oldCompletion);
+        }
     }
 }
