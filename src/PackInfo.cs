@@ -145,6 +145,13 @@ public class PackInfo {
         string eventName = string.Format("lp_{0}_Status", packName);
         Dictionary<string, string> eventParams = new Dictionary<string, string>();
 
+        float newCompletion = (float)completedPuzzles / (float)puzzleCount;
+        if(oldCompletion < 0.25f && newCompletion >= 0.25f) { // quarter
+            eventParams["Status"] = "25% levels completed";
+        }
+        if(oldCompletion < 0.50f && newCompletion >= 0.50f) { // half
+            eventParams["Status"] = "50% levels completed";
+        }
         if(oldStatus != PackStatus.Incomplete && status == PackStatus.Incomplete) { // First level completed
             eventParams["Status"] = "Started";
         }
@@ -153,13 +160,6 @@ public class PackInfo {
         }
         if(oldStatus != PackStatus.Perfect && status == PackStatus.Perfect) { // First completed perfectly
             eventParams["Status"] = "Perfect";
-        }
-        float newCompletion = (float)completedPuzzles / (float)puzzleCount;
-        if(oldCompletion < 0.25f && newCompletion >= 0.25f) { // quarter
-            eventParams["Status"] = "25% levels completed";
-        }
-        if(oldCompletion < 0.50f && newCompletion >= 0.50f) { // half
-            eventParams["Status"] = "50% levels completed";
         }
         if(eventParams.Count > 0) {
             Flurry.LogEventWithParameters(eventName, eventParams, false);
