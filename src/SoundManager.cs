@@ -64,6 +64,9 @@ public class SoundManager : MonoBehaviour
 
 	public static void FadeOut(SoundClip clip)
 	{
+		if (_instance == null)
+			return;
+
 		_instance.fadeOut = _instance.SourceForClip (clip);
 
 		if (_instance.fadeOut != null)
