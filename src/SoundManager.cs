@@ -67,6 +67,7 @@ public class SoundManager : MonoBehaviour
 		if (_instance == null)
 			return;
 
+		_instance.StopCoroutine ("FadeOut");
 		_instance.fadeOut = _instance.SourceForClip (clip);
 
 		if (_instance.fadeOut != null)
