@@ -32,7 +32,7 @@ public class PackInfo {
 
     public PackInfo(TextAsset asset) {
         packName = asset.name;
-        string[] lines = asset.text.Split('\n');
+        string[] lines = asset.text.Split(new char[] {'\r', '\n'});
         packData = new List<PuzzleInfo>(lines.Length);
         int size = lines.Length;
         for(int i = 0; i < size; ++i) {

@@ -504,6 +504,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PackInfo_ListWithWindowsLineEndingsNamesEachPuzzle()
+		{
+			TextAsset list = new TextAsset { name = "Pack1" };
+			typeof(TextAsset).GetProperty("text").SetValue(list, "05_1\r\n07_2\r\n");
+			Assert.Equal(new[] { "05_1", "07_2" }, new PackInfo(list).packData.Select(p => p.name));
+		}
+
+		[Fact]
 		public void DataManager_LegacySaveKeepsFirstCopyOfAPackLoadsMissingPacksAndIsReplaced()
 		{
 			Application.persistentDataPath = data;
