@@ -139,7 +139,7 @@ public class PackInfo {
 
     private void BundledAnalytics(PackStatus oldStatus, float oldCompletion) {
         int index = DataManager.packNames.IndexOf(packName);
-        if(index < 0) {
+        if(index <= 0) {
             return;
         }
         string eventName = string.Format("lp_{0}_Status", packName);
