@@ -132,7 +132,7 @@ public class PackInfo {
     }
 
     private void DailyAnalytics(PackStatus oldStatus, float oldCompletion) {
-        if(oldCompletion < 1.0f && completedPuzzles == puzzleCount) { // First complete, perfect or not
+        if(oldStatus != PackStatus.Complete && status == PackStatus.Complete) { // First complete
             Flurry.LogEvent("dp_DailyComplete", false);
         }
     }
