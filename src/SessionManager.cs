@@ -99,8 +99,9 @@ public class SessionManager
         GameController.LevelCompleted -= OnLevelCompleted;
         PuzzleRater.LevelRated -= OnLevelRated;
 
-        // The session stays in the dictionary and nothing is saved here; the file holds whatever
-        // the last rating's Save wrote.
+        // The session stays in the dictionary and is saved, so move counts recorded after the last
+        // rating reach the file.
+        Save();
         sessionStart = null;
     }
 
@@ -108,9 +109,15 @@ public class SessionManager
     {
         if (File.Exists(SessionPath))
         {
-            // Only the file is deleted; the sessions already in memory are untouched and would be
-            // written back by the next Save.
             File.Delete(SessionPath);
+        }
+        // The sessions in memory go too, so the next Save cannot write them back; the open session
+        // stays, as its handlers look it up.
+        SessionInfo current = CurrentSession;
+        sessions.Clear();
+        if (current != null)
+        {
+            sessions.Add(sessionStart, current);
         }
     }
 
@@ -141,8 +148,8 @@ public class SessionManager
     {
         RaterLevelInfo info = GetLevelInfo(e.LevelName);
         info.rating = e.Rating;
-        // The file is rewritten only on ratings, so move counts recorded after the last rating are
-        // not persisted until a later rating.
+        // The file is rewritten on ratings and at EndSession, so move counts recorded after the last
+        // rating are not persisted until a later rating or the session's end.
         Save();
     }
 }

@@ -64,6 +64,10 @@ public class SoundManager : MonoBehaviour
 
 	public static void FadeOut(SoundClip clip)
 	{
+		if (_instance == null)
+			return;
+
+		_instance.StopCoroutine ("FadeOut");
 		_instance.fadeOut = _instance.SourceForClip (clip);
 
 		if (_instance.fadeOut != null)

@@ -214,12 +214,12 @@ namespace Game.Tests
 			{
 				Touch(TouchPhase.Began, 1100, 1000);
 				for (int i = 0; i < 6; i++) Touch(TouchPhase.Stationary, 1100, 1000);
-				Assert.Equal(new[] { "Off hold-on" }, receiver.calls);
+				Assert.Equal(new[] { "Off hold-off" }, receiver.calls);
 				Assert.Equal(Prop_GuiControlState.Active, hold.State);
 				Assert.Equal(142, Drawn(hold).width);
 				Touch(TouchPhase.Ended, 1100, 1000);
 				Run(0.1f);
-				Assert.Equal(new[] { "Off hold-on", "On hold-off", "Run" }, receiver.calls);
+				Assert.Equal(new[] { "Off hold-off", "On hold-on", "Run" }, receiver.calls);
 				Assert.Equal(Prop_GuiControlState.Normal, hold.State);
 				receiver.calls.Clear();
 			}
@@ -551,6 +551,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PackInfo_ListWithWindowsLineEndingsNamesEachPuzzle()
+		{
+			TextAsset list = new TextAsset { name = "Pack1" };
+			typeof(TextAsset).GetProperty("text").SetValue(list, "05_1\r\n07_2\r\n");
+			Assert.Equal(new[] { "05_1", "07_2" }, new PackInfo(list).packData.Select(p => p.name));
+		}
+
+		[Fact]
 		public void DataManager_LegacySaveKeepsFirstCopyOfAPackLoadsMissingPacksAndIsReplaced()
 		{
 			Application.persistentDataPath = data;
@@ -563,6 +571,18 @@ namespace Game.Tests
 			Assert.Equal(PackStatus.Unplayed, DataManager.puzzlePacks[3].status);
 			Assert.False(PlayerPrefs.HasKey("savedData"));
 			Assert.Contains("\"Pack2\"", EncryptedPlayerPrefs.GetString("SavedPacks", ""));
+		}
+
+		[Fact]
+		public void SessionManager_ResetKeepsEarlierSessionsOutOfTheNextSave()
+		{
+			string file = Path.Combine(data, "SessionInfo.txt");
+			File.WriteAllText(file, "{\"keys\":[\"635000000000000000\"],\"values\":[{\"keys\":[],\"values\":[]}]}");
+			Start();
+			SessionManager.ResetSessionData();
+			SessionManager.Save(); // as the next rating does
+			Assert.DoesNotContain("635000000000000000", File.ReadAllText(file));
+			Assert.Contains(SessionManager.sessionStart, File.ReadAllText(file));
 		}
 	}
 }
