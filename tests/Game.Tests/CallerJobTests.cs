@@ -325,7 +325,10 @@ namespace Game.Tests
 			Engine engine = Load(Puzzle("05_634877175070087109"));
 			string solved = engine.ReSolveBoard();
 			Assert.Equal(5, engine.Solution().Count);
+			new Action(() => new Engine())(); // a scene's engine, dropped: collecting it leaves the board in use
 			engine.Load(solved);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 			Assert.Equal(solved, engine.Save());
 
 			EnginePuzzlePadder.PadPuzzles(7);
@@ -355,14 +358,11 @@ namespace Game.Tests
 			Assert.True(Replay(engine, engine.Solution()));
 		}
 
-		// Engine's finalizer clears the shared board: one engine serves these tests, and engines that
-		// scenes dropped are finalized before a board is loaded.
+		// One engine serves these tests.
 		static readonly Engine shared = new Engine();
 
 		static Engine Load(string json)
 		{
-			GC.Collect();
-			GC.WaitForPendingFinalizers();
 			shared.Load(json);
 			return shared;
 		}

@@ -251,9 +251,6 @@ namespace Game.Tests
 				Console.SetOut(output);
 				EngineBoardGenerator.minimumMoveCount = 5;
 				EngineBoardGenerator.maxBoardSize = 6;
-				// An Engine left by another test would clear the shared board when collected.
-				GC.Collect();
-				GC.WaitForPendingFinalizers();
 				Program.Start(new[] { "--data", Path.Combine(project, "data"), "PuzzleGenerator" });
 				Program.Execute("tap Generate");
 				Program.Execute("wait 2");

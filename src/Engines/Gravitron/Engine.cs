@@ -13,10 +13,6 @@ namespace Engines.Gravitron {
 		public int RowCount { get { return gameBoard.rowCount; } }
 		public int ColumnCount { get { return gameBoard.columnCount; } }
 
-		~Engine() {
-			gameBoard = null;
-		}
-
 		public void Load( string json ) {
 			gameBoard = new EngineBoard();
 			gameBoard.Load( json, false );
