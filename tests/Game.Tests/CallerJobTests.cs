@@ -356,6 +356,13 @@ namespace Game.Tests
 			Assert.Equal(5, engine.ColumnCount);
 			Assert.Equal(4, engine.Solution().Count);
 			Assert.True(Replay(engine, engine.Solution()));
+
+			// Cleaning a board whose stored solution is no longer its own (its first move played) leaves it as it is.
+			engine.Load(Puzzle("05_634877175070087109"));
+			engine.DragPlatform(0, 2, 0);
+			string played = engine.Save();
+			EngineBoardGenerator.Clean();
+			Assert.Equal(played, engine.Save());
 		}
 
 		// One engine serves these tests.

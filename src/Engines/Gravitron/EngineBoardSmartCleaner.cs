@@ -35,9 +35,10 @@ namespace Engines.Gravitron
                 System.Console.WriteLine("Can't clean an unsolvable board");
                 return Engine.gameBoard.Save(false);
             }
-            // Two differing placeholder values ensure the loop body runs at least once.
+            // The placeholder differs from any saved board, so the loop body runs at least once;
+            // the board as it is now is the first pass's rollback point.
             startSave = "start";
-            cleanSave = string.Empty;
+            cleanSave = Engine.gameBoard.Save(false);
             // Stops once a pass leaves the board text exactly as it was before the pass, meaning
             // no rule changed anything.
             while (string.Compare(cleanSave, startSave) != 0)
