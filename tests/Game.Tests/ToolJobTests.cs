@@ -242,7 +242,7 @@ namespace Game.Tests
 			string folder = Directory.GetCurrentDirectory();
 			TextWriter console = Console.Out;
 			StringWriter output = new StringWriter();
-			int minimum = EngineBoardGenerator.minimumMoveCount, maxSize = EngineBoardGenerator.maxBoardSize;
+			int minimum = EngineBoardGenerator.minimumMoveCount, minSize = EngineBoardGenerator.minBoardSize, maxSize = EngineBoardGenerator.maxBoardSize;
 			try
 			{
 				Directory.CreateDirectory(Path.Combine(project, "Assets/GeneratedPuzzles/Original"));
@@ -256,12 +256,22 @@ namespace Game.Tests
 				Program.Execute("wait 2");
 				Program.Execute("tap Abort");
 				Program.Execute("wait 4");
+
+				// A fresh platform (at tile 0 until placed) leaves a placed platform's tile taken; 3 x 3 boards have 4.
+				EngineBoardGenerator.minimumMoveCount = 1;
+				EngineBoardGenerator.minBoardSize = EngineBoardGenerator.maxBoardSize = 3;
+				for (int i = 0; i < 1000; i++)
+				{
+					EngineBoardGenerator.GenerateBoard();
+					Assert.Equal(4, Engine.gameBoard.platforms.Select(p => p.row * 3 + p.column).Distinct().Count());
+				}
 			}
 			finally
 			{
 				Console.SetOut(console);
 				Directory.SetCurrentDirectory(folder);
 				EngineBoardGenerator.minimumMoveCount = minimum;
+				EngineBoardGenerator.minBoardSize = minSize;
 				EngineBoardGenerator.maxBoardSize = maxSize;
 			}
 

@@ -225,10 +225,10 @@ namespace Engines.Gravitron
                     continue;
                 }
 
-                // The previous tile is freed only once a new one has been found. For a fresh
-                // platform, this is whatever tile its initial row and column give.
+                // The previous tile is freed only once a new one has been found, and only for a
+                // platform already on the board; a fresh one holds no tile yet.
                 int oldLoc = p.row * Engine.gameBoard.columnCount + p.column;
-                if (occupiedLocations.Contains(oldLoc))
+                if (System.Array.IndexOf(Engine.gameBoard.platforms, p) >= 0 && occupiedLocations.Contains(oldLoc))
                 {
                     occupiedLocations.Remove(oldLoc);
                 }
