@@ -12,6 +12,7 @@ public class PuzzleGenerator : MonoBehaviour
 {
 	Engine gameEngine;
 	bool makePuzzles = false;
+	bool generating = false;
 
 	void Awake ()
 	{
@@ -24,7 +25,10 @@ public class PuzzleGenerator : MonoBehaviour
 		if(GUI.Button(new Rect(10,10,144,44),"Generate"))
 		{
 			makePuzzles = true;
-			StartCoroutine("GeneratePuzzles");
+			if (!generating)
+			{
+				StartCoroutine("GeneratePuzzles");
+			}
 		}
 
 		// Abort button
@@ -37,6 +41,7 @@ public class PuzzleGenerator : MonoBehaviour
 	// Dynamically generate new puzzles
 	IEnumerator GeneratePuzzles()
 	{
+		generating = true;
 		while (makePuzzles)
 		{
 			if (EngineBoardGenerator.GenerateBoard())
@@ -55,6 +60,7 @@ public class PuzzleGenerator : MonoBehaviour
 			}
 			yield return new WaitForSeconds(3.0f);
 		}
+		generating = false;
 	}
 	
 	void SavePuzzle (string fileName, int cleanPercent)

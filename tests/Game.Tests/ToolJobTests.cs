@@ -254,6 +254,9 @@ namespace Game.Tests
 				Program.Start(new[] { "--data", Path.Combine(project, "data"), "PuzzleGenerator" });
 				Program.Execute("tap Generate");
 				Program.Execute("wait 2");
+				// Generate again while generating, in the wait between a puzzle's two saves.
+				Program.Execute("wait 0.5");
+				Program.Execute("tap Generate");
 				Program.Execute("tap Abort");
 				Program.Execute("wait 4");
 
@@ -291,6 +294,13 @@ namespace Game.Tests
 				EngineSolver solver = new EngineSolver(board) { maxSearchDepth = board.solution.Count - 1 };
 				solver.Solve();
 				Assert.Empty(solver.Solution);
+				// It is its own original cleaned, re-solved, compacted and turned, as the generator does.
+				Engine engine = new Engine();
+				engine.Load(File.ReadAllText(Path.Combine(project, "Assets/GeneratedPuzzles/Original", name + ".txt")));
+				EngineBoardGenerator.Clean();
+				engine.ReSolveBoard();
+				EnginePuzzleCompactor.CompactBoard();
+				Assert.Equal(board.Save(false), EngineBoardRotator.RotateToPortrait());
 			}
 			Directory.Delete(project, true);
 		}
