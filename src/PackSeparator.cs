@@ -15,7 +15,7 @@ public class PackSeparator : MonoBehaviour
 	void MakeApprovedList ()
 	{		
 		// Game pack names are in Resources folder, with their numerical difficulty level at the front
-		string[] bigList = Directory.GetFiles("Assets/GeneratedPuzzles/Keep/SmartClean/Resources/");
+		string[] bigList = Directory.GetFiles("Assets/GeneratedPuzzles/Keep/SmartClean/Resources/", "*.txt");
 
 		string approvedFilePath = "Assets/LevelPacks/Resources/Approved.txt";
 		// Save this out without any moves, this is our main list of approved puzzles, we'll sort them out by packs as we go along...
@@ -45,7 +45,7 @@ public class PackSeparator : MonoBehaviour
 	void MakePackLists ()
 	{
 		// Game pack names are in Resources folder, with their numerical difficulty level at the front
-		string[] bigList = Directory.GetFiles("Assets/GeneratedPuzzles/SmartClean/Resources/");
+		string[] bigList = Directory.GetFiles("Assets/GeneratedPuzzles/SmartClean/Resources/", "*.txt");
 		
 		List<string> fiveList = new List<string>();
 		List<string> sixList = new List<string>();

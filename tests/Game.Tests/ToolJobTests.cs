@@ -133,6 +133,9 @@ namespace Game.Tests
 			Put(project, Generated + "SmartClean/Resources", "05_634877175070087109", "notes");
 			Put(project, Generated + "Keep/SmartClean/Resources", "05_634877201810102947");
 			Put(project, Generated + "Keep/SmartClean/Resources", "11_634877442470245489");
+			// Unity's metadata files beside puzzles are no puzzles.
+			File.WriteAllText(Path.Combine(project, Generated + "SmartClean/Resources/05_634877175070087109.txt.meta"), "");
+			File.WriteAllText(Path.Combine(project, Generated + "Keep/SmartClean/Resources/11_634877442470245489.txt.meta"), "");
 
 			string output = player.Run("", "PackSeparator");
 
