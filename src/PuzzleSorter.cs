@@ -38,7 +38,7 @@ public class PuzzleSorter : MonoBehaviour {
         string destOriginal = "Assets/GeneratedPuzzles/Keep/Original/";
         string destSmartClean = "Assets/GeneratedPuzzles/Keep/SmartClean/Resources/";
         // A trailing newline in the list yields an empty entry, whose move fails and is logged.
-        string[] arr = keepList.text.Split('\n');
+        string[] arr = keepList.text.Replace("\r", "").Split('\n');
         for (int i = 0; i < arr.Length; i++)
         {
             string srcO = string.Format("{0}{1}.txt", baseOriginal, arr[i]);
@@ -76,7 +76,7 @@ public class PuzzleSorter : MonoBehaviour {
     {
         string destOriginal = "Assets/GeneratedPuzzles/Kill/Original/";
         string destSmartClean = "Assets/GeneratedPuzzles/Kill/SmartClean/";
-        string[] arr = killList.text.Split('\n');
+        string[] arr = killList.text.Replace("\r", "").Split('\n');
         for (int i = 0; i < arr.Length; i++)
         {
             string srcO = string.Format("{0}{1}.txt", baseOriginal, arr[i]);

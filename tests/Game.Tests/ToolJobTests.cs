@@ -105,7 +105,8 @@ namespace Game.Tests
 				Put(project, Generated + "SmartClean/Resources", name);
 			}
 			File.Delete(Path.Combine(project, Generated + "Original/06_634877228550118785.txt"));
-			File.WriteAllText(Path.Combine(project, "Assets/Lists/Resources/KeepList.txt"), "05_634877175070087109\n06_634877228550118785\n09_1");
+			// The keep list ends its first line as Windows does.
+			File.WriteAllText(Path.Combine(project, "Assets/Lists/Resources/KeepList.txt"), "05_634877175070087109\r\n06_634877228550118785\n09_1");
 			File.WriteAllText(Path.Combine(project, "Assets/Lists/Resources/KillList.txt"), "07_634877268660142542");
 
 			string output = player.Run("", "PuzzleSorter", "PuzzleSorter.keepList=KeepList", "PuzzleSorter.killList=KillList");
