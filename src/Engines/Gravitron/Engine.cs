@@ -5,16 +5,23 @@ using UnityEngine;
 namespace Engines.Gravitron {
 	public class Engine {
 		public static EngineBoard gameBoard;
+		EngineBoard board;
 
 		public Engine() {
-			gameBoard = new EngineBoard();
+			gameBoard = board = new EngineBoard();
 		}
 
 		public int RowCount { get { return gameBoard.rowCount; } }
 		public int ColumnCount { get { return gameBoard.columnCount; } }
 
+		// Clears the shared board only while it is still the one this engine made; a board that a
+		// later engine made or loaded stays in use.
+		~Engine() {
+			if (gameBoard == board) gameBoard = null;
+		}
+
 		public void Load( string json ) {
-			gameBoard = new EngineBoard();
+			gameBoard = board = new EngineBoard();
 			gameBoard.Load( json, false );
 		}
 
