@@ -372,7 +372,10 @@ namespace Game.Tests
 			Engine engine = Load(Puzzle("05_634877175070087109"));
 			string solved = engine.ReSolveBoard();
 			Assert.Equal(5, engine.Solution().Count);
+			new Action(() => new Engine())(); // a scene's engine, dropped: collecting it leaves the board in use
 			engine.Load(solved);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 			Assert.Equal(solved, engine.Save());
 
 			EnginePuzzlePadder.PadPuzzles(7);
@@ -400,16 +403,20 @@ namespace Game.Tests
 			Assert.Equal(5, engine.ColumnCount);
 			Assert.Equal(4, engine.Solution().Count);
 			Assert.True(Replay(engine, engine.Solution()));
+
+			// Cleaning a board whose stored solution is no longer its own (its first move played) leaves it as it is.
+			engine.Load(Puzzle("05_634877175070087109"));
+			engine.DragPlatform(0, 2, 0);
+			string played = engine.Save();
+			EngineBoardGenerator.Clean();
+			Assert.Equal(played, engine.Save());
 		}
 
-		// Engine's finalizer clears the shared board: one engine serves these tests, and engines that
-		// scenes dropped are finalized before a board is loaded.
+		// One engine serves these tests.
 		static readonly Engine shared = new Engine();
 
 		static Engine Load(string json)
 		{
-			GC.Collect();
-			GC.WaitForPendingFinalizers();
 			shared.Load(json);
 			return shared;
 		}

@@ -105,7 +105,8 @@ namespace Game.Tests
 				Put(project, Generated + "SmartClean/Resources", name);
 			}
 			File.Delete(Path.Combine(project, Generated + "Original/06_634877228550118785.txt"));
-			File.WriteAllText(Path.Combine(project, "Assets/Lists/Resources/KeepList.txt"), "05_634877175070087109\n06_634877228550118785\n09_1");
+			// The keep list ends its first line as Windows does.
+			File.WriteAllText(Path.Combine(project, "Assets/Lists/Resources/KeepList.txt"), "05_634877175070087109\r\n06_634877228550118785\n09_1");
 			File.WriteAllText(Path.Combine(project, "Assets/Lists/Resources/KillList.txt"), "07_634877268660142542");
 
 			string output = player.Run("", "PuzzleSorter", "PuzzleSorter.keepList=KeepList", "PuzzleSorter.killList=KillList");
@@ -133,6 +134,9 @@ namespace Game.Tests
 			Put(project, Generated + "SmartClean/Resources", "05_634877175070087109", "notes");
 			Put(project, Generated + "Keep/SmartClean/Resources", "05_634877201810102947");
 			Put(project, Generated + "Keep/SmartClean/Resources", "11_634877442470245489");
+			// Unity's metadata files beside puzzles are no puzzles.
+			File.WriteAllText(Path.Combine(project, Generated + "SmartClean/Resources/05_634877175070087109.txt.meta"), "");
+			File.WriteAllText(Path.Combine(project, Generated + "Keep/SmartClean/Resources/11_634877442470245489.txt.meta"), "");
 
 			string output = player.Run("", "PackSeparator");
 
@@ -242,7 +246,7 @@ namespace Game.Tests
 			string folder = Directory.GetCurrentDirectory();
 			TextWriter console = Console.Out;
 			StringWriter output = new StringWriter();
-			int minimum = EngineBoardGenerator.minimumMoveCount, maxSize = EngineBoardGenerator.maxBoardSize;
+			int minimum = EngineBoardGenerator.minimumMoveCount, minSize = EngineBoardGenerator.minBoardSize, maxSize = EngineBoardGenerator.maxBoardSize;
 			try
 			{
 				Directory.CreateDirectory(Path.Combine(project, "Assets/GeneratedPuzzles/Original"));
@@ -251,20 +255,30 @@ namespace Game.Tests
 				Console.SetOut(output);
 				EngineBoardGenerator.minimumMoveCount = 5;
 				EngineBoardGenerator.maxBoardSize = 6;
-				// An Engine left by another test would clear the shared board when collected.
-				GC.Collect();
-				GC.WaitForPendingFinalizers();
 				Program.Start(new[] { "--data", Path.Combine(project, "data"), "PuzzleGenerator" });
 				Program.Execute("tap Generate");
 				Program.Execute("wait 2");
+				// Generate again while generating, in the wait between a puzzle's two saves.
+				Program.Execute("wait 0.5");
+				Program.Execute("tap Generate");
 				Program.Execute("tap Abort");
 				Program.Execute("wait 4");
+
+				// A fresh platform (at tile 0 until placed) leaves a placed platform's tile taken; 3 x 3 boards have 4.
+				EngineBoardGenerator.minimumMoveCount = 1;
+				EngineBoardGenerator.minBoardSize = EngineBoardGenerator.maxBoardSize = 3;
+				for (int i = 0; i < 1000; i++)
+				{
+					EngineBoardGenerator.GenerateBoard();
+					Assert.Equal(4, Engine.gameBoard.platforms.Select(p => p.row * 3 + p.column).Distinct().Count());
+				}
 			}
 			finally
 			{
 				Console.SetOut(console);
 				Directory.SetCurrentDirectory(folder);
 				EngineBoardGenerator.minimumMoveCount = minimum;
+				EngineBoardGenerator.minBoardSize = minSize;
 				EngineBoardGenerator.maxBoardSize = maxSize;
 			}
 
@@ -284,6 +298,13 @@ namespace Game.Tests
 				EngineSolver solver = new EngineSolver(board) { maxSearchDepth = board.solution.Count - 1 };
 				solver.Solve();
 				Assert.Empty(solver.Solution);
+				// It is its own original cleaned, re-solved, compacted and turned, as the generator does.
+				Engine engine = new Engine();
+				engine.Load(File.ReadAllText(Path.Combine(project, "Assets/GeneratedPuzzles/Original", name + ".txt")));
+				EngineBoardGenerator.Clean();
+				engine.ReSolveBoard();
+				EnginePuzzleCompactor.CompactBoard();
+				Assert.Equal(board.Save(false), EngineBoardRotator.RotateToPortrait());
 			}
 			Directory.Delete(project, true);
 		}
