@@ -33,7 +33,7 @@ public class DailyBundler : MonoBehaviour
 		else
 		{
 			// Verify we have enough puzzles in the clean directory
-			string[] bigList = Directory.GetFiles("Assets/GeneratedPuzzles/Keep/SmartClean/Resources/");
+			string[] bigList = Directory.GetFiles("Assets/GeneratedPuzzles/Keep/SmartClean/Resources/", "*.txt");
 			
 			List<string> fiveList = new List<string>();
 			List<string> sixList = new List<string>();

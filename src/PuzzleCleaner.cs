@@ -16,8 +16,8 @@ public class PuzzleCleaner : MonoBehaviour
 	
 	IEnumerator SmartCleanAll ()
 	{
-		string[] originalFilePaths = Directory.GetFiles("Assets/GeneratedPuzzles/Original/");
-		string[] cleanFilePaths = Directory.GetFiles("Assets/GeneratedPuzzles/SmartClean/");
+		string[] originalFilePaths = Directory.GetFiles("Assets/GeneratedPuzzles/Original/", "*.txt");
+		string[] cleanFilePaths = Directory.GetFiles("Assets/GeneratedPuzzles/SmartClean/", "*.txt");
 		Debug.Log("Will need to clean " + (originalFilePaths.Length - cleanFilePaths.Length) + " puzzles");
 		for (int i = 0; i < originalFilePaths.Length; i ++ )
 		{

@@ -77,6 +77,7 @@ namespace Game.Tests
 			Put(project, Generated + "Original", "09_634877402360221732");
 			Put(project, Generated + "Original", "05_634877175070087109");
 			File.WriteAllText(Path.Combine(project, Generated + "SmartClean/05_634877175070087109.txt"), "kept");
+			File.WriteAllText(Path.Combine(project, Generated + "Original/09_634877362250197975.txt.meta"), ""); // Unity's metadata file is no puzzle
 
 			string output = player.Run("", "PuzzleCleaner");
 
@@ -204,7 +205,8 @@ namespace Game.Tests
 			Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(daily, "2015_02")));
 			Assert.Equal(90, Directory.GetFiles(Path.Combine(project, Generated + "Keep/SmartClean/Resources")).Length);
 
-			// March needs 16 puzzles of 5, 7 and 9 moves and 15 of 6, 8 and 10; April 15 of each.
+			// March needs 16 puzzles of 5, 7 and 9 moves and 15 of 6, 8 and 10; April 15 of each. Unity's metadata files count for none.
+			foreach (string file in Directory.GetFiles(Path.Combine(project, Generated + "Keep/SmartClean/Resources"))) File.WriteAllText(file + ".meta", "");
 			output = player.Run("", "DailyBundler", "DailyBundler.year=2015", "DailyBundler.month=3");
 			Assert.Contains("Need more 5 move puzzles!", output);
 			File.Delete(Path.Combine(project, Generated + "Keep/SmartClean/Resources/08_630000000000000000.txt"));
