@@ -76,6 +76,7 @@ public class AboutController : NavigationController
 			
 			// The scroll range adds the shadow height to the content height. The scroll area
 			// scrolls the whole content height, so no row stays hidden behind the shadow.
+			// Height already multiplies by the localScale set above, so it is in screen units.
 			_scrollArea.ScrollSize = new Vector2(Screen.width, _aboutContent.Height + _scrollShadow.Height);
 		}
 	}
