@@ -77,7 +77,7 @@ public class Prop_InterfaceCard : Prop_InterfaceItem
         Vector2[] uv = new Vector2[4];
         int[] tri = new int[6];
         float topLeftX;
-        if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
+        if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
         {
             topLeftX = 0f;
         }
@@ -90,7 +90,7 @@ public class Prop_InterfaceCard : Prop_InterfaceItem
             topLeftX = -Size.x;
         }
         float topLeftY;
-        if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
+        if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
         {
             topLeftY = -Size.y;
         }

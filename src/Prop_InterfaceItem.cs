@@ -253,7 +253,7 @@ public class Prop_InterfaceItem : MonoBehaviour
     {
         get
         {
-            if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
+            if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
             {
                 return Position.x;
             }
@@ -269,7 +269,7 @@ public class Prop_InterfaceItem : MonoBehaviour
     {
         get
         {
-            if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
+            if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
             {
                 return Position.y - Height;
             }
@@ -285,7 +285,7 @@ public class Prop_InterfaceItem : MonoBehaviour
     {
         get
         {
-            if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
+            if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
             {
                 return Position.x + Width;
             }
@@ -301,7 +301,7 @@ public class Prop_InterfaceItem : MonoBehaviour
     {
         get
         {
-            if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
+            if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
             {
                 return Position.y;
             }
@@ -331,7 +331,7 @@ public class Prop_InterfaceItem : MonoBehaviour
             {
                 topLeftY -= Mathf.Floor(Size.y * 0.5f);
             }
-            else if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
+            else if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
             {
                 topLeftY -= Size.y;
             }

@@ -133,7 +133,7 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
         var sphereCollider = gameObject.GetComponent<SphereCollider>();
         sphereCollider.radius = _halfWidth;
         var offset = Vector3.zero;
-        if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
+        if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.TopMiddle || AnchorPoint == AnchorPoint.TopRight)
         {
             offset.y = Size.y / -2f;
         }
@@ -141,7 +141,7 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
         {
             offset.y = Size.y / 2f;
         }
-        if ((int)AnchorPoint == 0 || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
+        if (AnchorPoint == AnchorPoint.TopLeft || AnchorPoint == AnchorPoint.MiddleLeft || AnchorPoint == AnchorPoint.BottomLeft)
         {
             offset.x = Size.x / 2f;
         }
