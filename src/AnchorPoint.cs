@@ -1,6 +1,5 @@
 /*
- * The point of an interface item that its position refers to. TopLeft must be 0, since the code
- * also tests (int)AnchorPoint == 0; the rest follow the 3x3 grid row by row.
+ * The point of an interface item that its position refers to, following the 3x3 grid row by row.
  */
 public enum AnchorPoint
 {

@@ -53,7 +53,7 @@ public abstract class PropMeshGenerator : MonoBehaviour
     {
         get
         {
-            if ((int)_anchorPoint == 0 || _anchorPoint == AnchorPoint.TopMiddle || _anchorPoint == AnchorPoint.TopRight)
+            if (_anchorPoint == AnchorPoint.TopLeft || _anchorPoint == AnchorPoint.TopMiddle || _anchorPoint == AnchorPoint.TopRight)
             {
                 return -_size.y;
             }
