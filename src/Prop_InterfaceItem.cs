@@ -380,8 +380,7 @@ public class Prop_InterfaceItem : MonoBehaviour
         {
             return obj;
         }
-        var obj2 = new GameObject(objName);
-        obj = obj2.transform;
+        obj = new GameObject(objName).transform;
         obj.parent = objParent;
         obj.localPosition = Vector3.zero;
         obj.localEulerAngles = Vector3.zero;
@@ -418,12 +417,12 @@ public class Prop_InterfaceItem : MonoBehaviour
         switch (ScaleTarget)
         {
             case ScaleTarget.MaxAxis:
-                float ratio = currentMax / baseMax;
-                transform.localScale = new Vector3(ratio, ratio, 1f);
+                float maxRatio = currentMax / baseMax;
+                transform.localScale = new Vector3(maxRatio, maxRatio, 1f);
                 break;
             case ScaleTarget.MinAxis:
-                float ratio2 = currentMin / baseMin;
-                transform.localScale = new Vector3(ratio2, ratio2, 1f);
+                float minRatio = currentMin / baseMin;
+                transform.localScale = new Vector3(minRatio, minRatio, 1f);
                 break;
             default:
                 if (Screen.width > Screen.height)
