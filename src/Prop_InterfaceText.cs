@@ -153,10 +153,10 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 	int CharacterCount(List<List<List<Prop_AtlasCharacter>>> data) {
 		int count = 0;
 		for(int x = 0; x < data.Count; x++) {
-			List<List<Prop_AtlasCharacter>> line = (List<List<Prop_AtlasCharacter>>) data[x];
+			List<List<Prop_AtlasCharacter>> line = data[x];
 			
 			for(int y = 0; y < line.Count; y++) {
-				List<Prop_AtlasCharacter> word = (List<Prop_AtlasCharacter>) line[y];
+				List<Prop_AtlasCharacter> word = line[y];
 				for(int z = 0; z < word.Count; z++) {
 					count++;
 				}
@@ -168,7 +168,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 	float MinWidth(List<Prop_AtlasCharacter> word) {
 		float maxWidth = -1.0f;
 		for(int i = 0; i < word.Count; i++) {
-			Prop_AtlasCharacter ch = (Prop_AtlasCharacter) word[i];
+			Prop_AtlasCharacter ch = word[i];
 			if(ch.Width > maxWidth) {
 				maxWidth = ch.Width;
 			}
@@ -180,8 +180,8 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 	float WordWidth(List<Prop_AtlasCharacter> word) {
 		float width = 0.0f;
 		for(int i = 0; i < word.Count; i++) {
-			Prop_AtlasCharacter ch = (Prop_AtlasCharacter)word[i];
-			Prop_AtlasCharacter nextCh = (i + 1) < word.Count ? (Prop_AtlasCharacter) word[i + 1] : null;
+			Prop_AtlasCharacter ch = word[i];
+			Prop_AtlasCharacter nextCh = (i + 1) < word.Count ? word[i + 1] : null;
 			width += ch.Advance * this.CharacterSpacing * this.CharacterSize;
 			if(nextCh != null) {
 				width += this.Kerning(ch.id, nextCh.id) * this.CharacterSpacing * this.CharacterSize;
@@ -193,7 +193,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 	float LineWidth(List<List<Prop_AtlasCharacter>> line) {
 		float width = 0.0f;
 		for(int i = 0; i < line.Count; i++) {
-			width += this.WordWidth((List<Prop_AtlasCharacter>) line[i]);
+			width += this.WordWidth(line[i]);
 		}
 		width += (this.FontData.SpaceWidth * Mathf.Max(line.Count - 1, 0)) * this.CharacterSpacing * this.CharacterSize;
 		return width;
@@ -214,15 +214,15 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 	bool SplitWord(List<Prop_AtlasCharacter> firstWord, List<string> words, float available) {
 		float width = 0.0f;
 		int index = 0;
-		float mult;
+		float suffixWidth;
 		if(this.Multiline) {
-			mult = (this.FontData.HyphenWidth * this.CharacterSpacing) * this.CharacterSize;
+			suffixWidth = (this.FontData.HyphenWidth * this.CharacterSpacing) * this.CharacterSize;
 		} else {
-			mult = (this.FontData.ElipsesWidth * this.CharacterSpacing) * this.CharacterSize;
+			suffixWidth = (this.FontData.ElipsesWidth * this.CharacterSpacing) * this.CharacterSize;
 		}
 		for(int i = 0; i < firstWord.Count; i++) {
 			width += firstWord[index].Advance * this.CharacterSpacing * this.CharacterSize;
-			if(width + mult <= available) {
+			if(width + suffixWidth <= available) {
 				index = index + 1;
 				continue;
 			}
@@ -233,7 +233,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 			return false;
 		}
 		
-		string firstWordText = (string)words[0];
+		string firstWordText = words[0];
 		string first_part = (this.Multiline) ? firstWordText.Substring(0, index) + "-" : firstWordText.Substring(0, index) + "...";
 		string second_part = firstWordText.Substring(index);
 		words.RemoveAt(0);
@@ -245,11 +245,9 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 	List<Prop_AtlasCharacter> MapWord(string word) {
 		List<Prop_AtlasCharacter> result = new List<Prop_AtlasCharacter>();
 		for(int i = 0; i < word.Length; i++) {
-			string word2;
-			char c = word[i];
-			word2 = c.ToString();
-			if(this.FontData.Characters.ContainsKey(word2)) {
-				result.Add(this.FontData.Characters[word2]);
+			string character = word[i].ToString();
+			if(this.FontData.Characters.ContainsKey(character)) {
+				result.Add(this.FontData.Characters[character]);
 			}
 		}
 		return result;
@@ -268,10 +266,10 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 		int maxCharId = this.Text.Length;
 		while(words.Count > 0) {
 			bool hasNewline = false;
-			var newlineIndex = ((string) words[0]).IndexOf('\n');
+			var newlineIndex = words[0].IndexOf('\n');
 			if(newlineIndex != -1) {
 				hasNewline = true;
-				string text = (string) words[0];
+				string text = words[0];
 				words.RemoveAt(0);
 				var after = text.Substring(newlineIndex + 1);
 				var before = text.Substring(0, newlineIndex);
@@ -285,7 +283,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 					break;
 				}
 			}
-			List<Prop_AtlasCharacter> chWord = this.MapWord((string)words[0]);
+			List<Prop_AtlasCharacter> chWord = this.MapWord(words[0]);
 			float chWordWidth = this.WordWidth(chWord);
 			if(chWordWidth >= lineWidth) {
 				float minWidth = this.MinWidth(chWord);
@@ -294,7 +292,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 				}
 				else {
 					if(this.SplitWord(chWord, words, lineWidth - width)) {
-						chWord = this.MapWord((string)words[0]);
+						chWord = this.MapWord(words[0]);
 						chWordWidth = this.WordWidth(chWord);
 					}
 				}
@@ -322,7 +320,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 		int curLine = 0;
 		float lineHeight;
 		if(Mathf.Approximately(this.Size.y, 0.0f)) {
-			lineHeight = 2.1474836e+09f;
+			lineHeight = int.MaxValue;
 		} else {
 			lineHeight = this.Size.y;
 		}
@@ -348,7 +346,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 		
 		Vector2 origin = this.MeshOrigin();
 		Vector2 lPos = new Vector2(origin.x, origin.y);
-		int numRect = 0;
+		int rectIndex = 0;
 		List<string> words = new List<string>(Text.Split(' '));
 		List<List<List<Prop_AtlasCharacter>>> charData = MapData(words);
 		int numRects = CharacterCount(charData);
@@ -362,7 +360,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 			lPos.y -= this.Size.y - (charData.Count * this.FontData.LineHeight * this.LineSpacing);
 		}
 		for(int y = 0; y < charData.Count; y++) {
-			List <List<Prop_AtlasCharacter>> line = (List <List<Prop_AtlasCharacter>>) charData[y];
+			List <List<Prop_AtlasCharacter>> line = charData[y];
 			float lineWidth = this.LineWidth(line);
 			if(this.HorizontalJustification == Prop_HorizontalJustification.Center) {
 				lPos.x += (this.Size.x - lineWidth) / 2.0f;;
@@ -370,13 +368,13 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 				lPos.x += this.Size.x - lineWidth;
 			} else {
 				if(line.Count > 0 && line[0].Count > 0) {
-					lPos.x -= ((Prop_AtlasCharacter)((List<Prop_AtlasCharacter>)line[0])[0]).Offset.x;
+					lPos.x -= line[0][0].Offset.x;
 				}
 			}
 			for(int x = 0; x < line.Count; x++) {
-				List <Prop_AtlasCharacter> word = (List<Prop_AtlasCharacter>) line[x];
+				List <Prop_AtlasCharacter> word = line[x];
 				while(word.Count > 0) {
-					Prop_AtlasCharacter curChar = (Prop_AtlasCharacter) word[0];
+					Prop_AtlasCharacter curChar = word[0];
 					word.RemoveAt(0);
 					
 					float tLeft = lPos.x + (curChar.Offset.x * this.CharacterSpacing) * this.CharacterSize;
@@ -384,27 +382,27 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 					float tTop = lPos.y - (curChar.Offset.y * this.CharacterSize);
 					float tBottom = tTop - (curChar.Height * this.CharacterSize);
 					
-					verts[numRect * 4] = new Vector3(tLeft, tTop, 0.0f);
-					verts[numRect * 4 + 1] = new Vector3(tRight, tTop, 0.0f);
-					verts[numRect * 4 + 2] = new Vector3(tLeft, tBottom, 0.0f);
-					verts[numRect * 4 + 3] = new Vector3(tRight, tBottom, 0.0f);
+					verts[rectIndex * 4] = new Vector3(tLeft, tTop, 0.0f);
+					verts[rectIndex * 4 + 1] = new Vector3(tRight, tTop, 0.0f);
+					verts[rectIndex * 4 + 2] = new Vector3(tLeft, tBottom, 0.0f);
+					verts[rectIndex * 4 + 3] = new Vector3(tRight, tBottom, 0.0f);
 					
-					uvs[numRect * 4] = new Vector2(curChar.LeftUV, curChar.BottomUV);
-					uvs[numRect * 4 + 1] = new Vector2(curChar.RightUV, curChar.BottomUV);
-					uvs[numRect * 4 + 2] = new Vector2(curChar.LeftUV, curChar.TopUV);
-					uvs[numRect * 4 + 3] = new Vector2(curChar.RightUV, curChar.TopUV);
+					uvs[rectIndex * 4] = new Vector2(curChar.LeftUV, curChar.BottomUV);
+					uvs[rectIndex * 4 + 1] = new Vector2(curChar.RightUV, curChar.BottomUV);
+					uvs[rectIndex * 4 + 2] = new Vector2(curChar.LeftUV, curChar.TopUV);
+					uvs[rectIndex * 4 + 3] = new Vector2(curChar.RightUV, curChar.TopUV);
 					
-					tris[numRect * 6] = numRect * 4;
-					tris[numRect * 6 + 1] = numRect * 4 + 1;
-					tris[numRect * 6 + 2] = numRect * 4 + 2;
-					tris[numRect * 6 + 3] = numRect * 4 + 2;
-					tris[numRect * 6 + 4] = numRect * 4 + 1;
-					tris[numRect * 6 + 5] = numRect * 4 + 3;
+					tris[rectIndex * 6] = rectIndex * 4;
+					tris[rectIndex * 6 + 1] = rectIndex * 4 + 1;
+					tris[rectIndex * 6 + 2] = rectIndex * 4 + 2;
+					tris[rectIndex * 6 + 3] = rectIndex * 4 + 2;
+					tris[rectIndex * 6 + 4] = rectIndex * 4 + 1;
+					tris[rectIndex * 6 + 5] = rectIndex * 4 + 3;
 					
-					numRect++;
+					rectIndex++;
 					lPos.x += ((curChar.Advance * this.CharacterSpacing) * this.CharacterSize);
 					if(word.Count > 0) {
-						lPos.x += this.Kerning(curChar.id, ((Prop_AtlasCharacter) word[0]).id) * this.CharacterSpacing * this.CharacterSize;
+						lPos.x += this.Kerning(curChar.id, word[0].id) * this.CharacterSpacing * this.CharacterSize;
 					}
 				}
 				lPos.x += ((this.FontData.SpaceWidth * this.CharacterSpacing) * this.CharacterSize);
@@ -417,13 +415,13 @@ public class Prop_InterfaceText : Prop_InterfaceItem {
 			normals[x] = Vector3.forward;
 		}
 		
-		Mesh mesh = (base.GetComponent<MeshFilter>() as MeshFilter).mesh;
+		Mesh mesh = base.GetComponent<MeshFilter>().mesh;
 		mesh.Clear();
 		mesh.vertices = verts;
 		mesh.triangles = tris;
 		mesh.uv = uvs;
 		mesh.normals = normals;
 		
-		(base.GetComponent<MeshFilter>() as MeshFilter).mesh = mesh;
+		base.GetComponent<MeshFilter>().mesh = mesh;
 	}
 }
