@@ -10,7 +10,7 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
     protected Material _defaultMaterial;
     protected Prop_InterfaceSprite _joyStickBaseSprite;
     protected Prop_InterfaceSprite _joyStickThumbSprite;
-    protected Transform _containter;
+    protected Transform _container;
     protected Transform _joyStickBase;
     protected Transform _joyStickThumb;
     private float _halfWidth;
@@ -69,12 +69,12 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
     {
         get
         {
-            if (_containter != null)
+            if (_container != null)
             {
-                return _containter;
+                return _container;
             }
-            _containter = FindOrCreate("Container", transform);
-            return _containter;
+            _container = FindOrCreate("Container", transform);
+            return _container;
         }
     }
 
@@ -157,11 +157,11 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem
     {
         if (gestureRecognizer.state == Prop_GestureRecognizerState.Changed)
         {
-            var d = new Vector2(gestureRecognizer.gestureTouches[0].position.x - JoyStickBase.position.x, gestureRecognizer.gestureTouches[0].position.y - JoyStickBase.position.y);
-            d *= 1f / transform.localScale.x;
-            d = Vector2.ClampMagnitude(d, _halfWidth);
-            JoyStickThumb.localPosition = new Vector3(d.x, d.y, -50f);
-            Axis = d / _halfWidth;
+            var thumbOffset = new Vector2(gestureRecognizer.gestureTouches[0].position.x - JoyStickBase.position.x, gestureRecognizer.gestureTouches[0].position.y - JoyStickBase.position.y);
+            thumbOffset *= 1f / transform.localScale.x;
+            thumbOffset = Vector2.ClampMagnitude(thumbOffset, _halfWidth);
+            JoyStickThumb.localPosition = new Vector3(thumbOffset.x, thumbOffset.y, -50f);
+            Axis = thumbOffset / _halfWidth;
         }
         else
         {

@@ -6,7 +6,7 @@ using UnityEngine;
 [AddComponentMenu("Propulsion/GUI/Number")]
 public class Prop_InterfaceNumber : Prop_InterfaceAtlasItem
 {
-    protected Transform _containter;
+    protected Transform _container;
     public Material material;
     [SerializeField]
     protected Material _defaultMaterial;
@@ -34,12 +34,12 @@ public class Prop_InterfaceNumber : Prop_InterfaceAtlasItem
     {
         get
         {
-            if (_containter != null)
+            if (_container != null)
             {
-                return _containter;
+                return _container;
             }
-            _containter = this.FindOrCreate("Container", this.transform);
-            return _containter;
+            _container = this.FindOrCreate("Container", this.transform);
+            return _container;
         }
     }
     public Material DefaultMaterial
@@ -81,7 +81,7 @@ public class Prop_InterfaceNumber : Prop_InterfaceAtlasItem
     {
         _sprites.Clear();
         this.sprites.Clear();
-        _containter = null;
+        _container = null;
         foreach (Transform obj in transform.Cast<Transform>().ToList())
         {
             GameObject.DestroyImmediate(obj.gameObject, true);
