@@ -68,7 +68,7 @@ public class Prop_GestureManager : MonoBehaviour
 
     void Update()
     {
-        UpdateTarget();
+        HandleHardwareButtons();
         thisFrameTouchCount = 0;
         // Real touches are used on mobile, or anywhere once two or more touches exist. With a
         // single touch on desktop, mouse emulation is used instead.
@@ -93,8 +93,7 @@ public class Prop_GestureManager : MonoBehaviour
         // touch already delivered.
         for (int i = 0; i < recognizers.Count; i++)
         {
-            Prop_GestureRecognizer recognizer =
-                recognizers[i] as Prop_GestureRecognizer;
+            Prop_GestureRecognizer recognizer = recognizers[i];
             if (recognizer)
             {
                 recognizer.Evaluate();
@@ -298,8 +297,7 @@ public class Prop_GestureManager : MonoBehaviour
             gestureTouch.consumed = false;
             for (int j = 0; j < recognizers.Count; j++)
             {
-                Prop_GestureRecognizer recognizer =
-                    recognizers[j] as Prop_GestureRecognizer;
+                Prop_GestureRecognizer recognizer = recognizers[j];
                 if (recognizer)
                 {
                     recognizer.TouchEvent(gestureTouch);
@@ -470,8 +468,7 @@ public class Prop_GestureManager : MonoBehaviour
             gestureTouch.consumed = false;
             for (int i = 0; i < recognizers.Count; i++)
             {
-                Prop_GestureRecognizer recognizer =
-                    recognizers[i] as Prop_GestureRecognizer;
+                Prop_GestureRecognizer recognizer = recognizers[i];
                 if (recognizer)
                 {
                     recognizer.TouchEvent(gestureTouch);
@@ -520,7 +517,7 @@ public class Prop_GestureManager : MonoBehaviour
         }
     }
 
-    void UpdateTarget()
+    void HandleHardwareButtons()
     {
         // Escape raises the back event. Menu is checked only when Escape was not released in the
         // same frame.
