@@ -69,8 +69,8 @@ public class Prop_InterfaceButtonHold : Prop_InterfaceButton
         {
             if (GetComponent<AudioSource>() == null)
             {
-                var as_ = gameObject.AddComponent<AudioSource>();
-                as_.playOnAwake = false;
+                var audioSource = gameObject.AddComponent<AudioSource>();
+                audioSource.playOnAwake = false;
             }
         }
         startScale = transform.localScale;

@@ -16,7 +16,7 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem {
 	private Transform _container;
 	private float _sliderValue = 0.5f;
 	private float _maxWidth = 1.0f;
-	private float _maxValue = 1.0f;
+	private float _halfTrackWidth = 1.0f;
 	
 	public Material DefaultMaterial {
 		get {
@@ -41,7 +41,7 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem {
 			
 			this._sliderValue = clampedValue;
 			Vector3 pos = this.Thumb.localPosition;
-			pos.x = (this._sliderValue * (this._maxValue * 2.0f)) - this._maxValue;
+			pos.x = (this._sliderValue * (this._halfTrackWidth * 2.0f)) - this._halfTrackWidth;
 			this.Thumb.localPosition = pos;
 			this.MinimumTrackSprite.MeshGenerator.ClipPosition = this._sliderValue;
 			this.MinimumTrackSprite.MeshGenerator.UpdateMesh();
@@ -143,8 +143,8 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem {
 		}
 		
 		Vector3 point = this.Container.InverseTransformPoint(gestureRecognizer.gestureTouches[0].position);
-		point.x = Mathf.Clamp(point.x, -this._maxValue, this._maxValue);
-		this.SliderValue = (point.x + this._maxValue) / (this._maxValue * 2.0f);
+		point.x = Mathf.Clamp(point.x, -this._halfTrackWidth, this._halfTrackWidth);
+		this.SliderValue = (point.x + this._halfTrackWidth) / (this._halfTrackWidth * 2.0f);
 	}
 	
 	public virtual void UpdateDisplay() {
@@ -163,9 +163,9 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem {
 		
 		float maxHeight = Mathf.Max(Mathf.Max(this.MinimumTrackSprite.Height, this.MaximumTrackSprite.Height), this.ThumbSprite.Height);
 		this._maxWidth = Mathf.Max(Mathf.Max(this.MinimumTrackSprite.Width, this.MaximumTrackSprite.Width), this.ThumbSprite.Width);
-		this._maxValue = Mathf.Max(this._maxWidth / 2.0f, 1.0f);
+		this._halfTrackWidth = Mathf.Max(this._maxWidth / 2.0f, 1.0f);
 		Vector3 pos = this.Thumb.localPosition;
-		pos.x = (this._sliderValue * (this._maxValue * 2.0f)) - this._maxValue;
+		pos.x = (this._sliderValue * (this._halfTrackWidth * 2.0f)) - this._halfTrackWidth;
 		this.Thumb.localPosition = pos;
 		
 		switch(this.AnchorPoint) {

@@ -89,8 +89,8 @@ public class Prop_InterfaceTouchPad : Prop_InterfaceControl
 		get
 		{
 			// Finds or adds the recognizer on first use; a newly added one requires a collision
-			// with this object. The handler is reassigned on every read, which keeps it pointing
-			// at OnButtonHold.
+			// with this object. The handler is set to OnButtonHold when the recognizer is first
+			// looked up.
 			if(_holdGestureRecognizer != null)
 				return _holdGestureRecognizer;
 			

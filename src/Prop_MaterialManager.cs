@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Xml.XPath;
 
 /// <summary>
-/// Prop_Material Manager.
+/// Material Manager.
 /// This class is used to manage the loading and storing of material resources.
 /// Call Prop_MaterialManager.Instance.MaterialForKey(key) to grab a cached material.
 /// </summary>
