@@ -186,7 +186,7 @@ public class GameController : NavigationController
 
 		var myGameObject = new GameObject("Tutorial Text Frame");
 
-		tutorialTextFrame = myGameObject.AddComponent<Prop_InterfaceNineSliceSprite>() as Prop_InterfaceNineSliceSprite;
+		tutorialTextFrame = myGameObject.AddComponent<Prop_InterfaceNineSliceSprite>();
 
 		tutorialTextFrame.TopLeftCap = new Vector2(64.0f, 64.0f);
 		tutorialTextFrame.BottomRightCap = new Vector2(64.0f, 64.0f);
@@ -206,7 +206,7 @@ public class GameController : NavigationController
 
 		myGameObject = new GameObject("Tutorial Title");
 
-		tutorialTitle = myGameObject.AddComponent<Prop_InterfaceSprite>() as Prop_InterfaceSprite;
+		tutorialTitle = myGameObject.AddComponent<Prop_InterfaceSprite>();
 
 		tutorialTitle.transform.parent = tutorialTextFrame.transform;
 		tutorialTitle.AnchorPoint = AnchorPoint.TopMiddle;
@@ -227,7 +227,7 @@ public class GameController : NavigationController
 
 		myGameObject = new GameObject("Tutorial Message");
 
-		tutorialMessage = myGameObject.AddComponent<Prop_InterfaceSprite>() as Prop_InterfaceSprite;
+		tutorialMessage = myGameObject.AddComponent<Prop_InterfaceSprite>();
 
 		tutorialMessage.transform.parent = tutorialTextFrame.transform;
 		tutorialMessage.AnchorPoint = AnchorPoint.MiddleMiddle;
@@ -244,11 +244,11 @@ public class GameController : NavigationController
 		tutorialMessage.SetAtlasNameAtIndex("LumaLink/TutMessage_07", 6);
 		tutorialMessage.SetAtlasNameAtIndex("LumaLink/TutMessage_01b", 7);
 
-		// tutorialPlayButton
+		// playTutorialButton
 
 		myGameObject = new GameObject("Begin Tutorial Button");
 
-		playTutorialButton = myGameObject.AddComponent<Prop_InterfaceButton>() as Prop_InterfaceButton;
+		playTutorialButton = myGameObject.AddComponent<Prop_InterfaceButton>();
 
 		playTutorialButton.ScriptToCall = gameObject;
 		playTutorialButton.MethodToRun = "OnPlayTutorialButton";
@@ -267,7 +267,7 @@ public class GameController : NavigationController
 
 		myGameObject = new GameObject("Input Blocker");
 
-		tutorialInputBlocker = myGameObject.AddComponent<Prop_InterfaceNineSliceSprite>() as Prop_InterfaceNineSliceSprite;
+		tutorialInputBlocker = myGameObject.AddComponent<Prop_InterfaceNineSliceSprite>();
 
 		tutorialInputBlocker.SetAtlasNameAtIndex("LumaLink/TutorialFrame", 0);
 		tutorialInputBlocker.AnchorPoint = AnchorPoint.BottomLeft;
@@ -646,7 +646,7 @@ public class GameController : NavigationController
 		ClearBoard();
 
 		var puzzleInfo = DataManager.CurrentPuzzle;
-		var levelString = (string)puzzleInfo.JSON;
+		var levelString = puzzleInfo.JSON;
 		levelName = puzzleInfo.name;
 		gameEngine.Load(levelString);
 		perfect = puzzleInfo.perfect;
@@ -680,12 +680,12 @@ public class GameController : NavigationController
 
 		// Platforms
 
-		var a = (ArrayList)hashTable["platforms"];
+		var platformList = (ArrayList)hashTable["platforms"];
 
-		for (var i = 0; i < a.Count; i++)
+		for (var i = 0; i < platformList.Count; i++)
 		{
 			var platform = DequeuePlatform();
-			LoadPlatform(platform, (Hashtable)a[i]);
+			LoadPlatform(platform, (Hashtable)platformList[i]);
 			platforms.Add(platform);
 		}
 
@@ -742,17 +742,17 @@ public class GameController : NavigationController
 
 		var rowCount = gameEngine.RowCount;
 		var columnCount = gameEngine.ColumnCount;
-		var boardRatio = (float)((columnCount * tileSize) / (rowCount * tileSize));
-		var gameBoardRatio = (float)BackgroundController.instance.boardRect.width / (float)BackgroundController.instance.boardRect.height;
+		var boardRatio = (columnCount * tileSize) / (rowCount * tileSize);
+		var gameBoardRatio = BackgroundController.instance.boardRect.width / BackgroundController.instance.boardRect.height;
 
 		if ((boardRatio > gameBoardRatio) || Mathf.Approximately(boardRatio, gameBoardRatio))
 		{
-			var scaler = BackgroundController.instance.boardRect.width / (float)(columnCount * tileSize);
+			var scaler = BackgroundController.instance.boardRect.width / (columnCount * tileSize);
 			gameBoard.localScale = new Vector3(scaler, scaler, 1.0f);
 		}
 		else
 		{
-			var scaler = BackgroundController.instance.boardRect.height / (float)(rowCount * tileSize);
+			var scaler = BackgroundController.instance.boardRect.height / (rowCount * tileSize);
 			gameBoard.localScale = new Vector3(scaler, scaler, 1.0f);
 		}
 
@@ -768,12 +768,12 @@ public class GameController : NavigationController
 		var row = Convert.ToInt32(hashTable["row"]);
 		p.SetLocation(column, row);
 
-		var a = (ArrayList)hashTable["runes"];
+		var runeList = (ArrayList)hashTable["runes"];
 		var runes = new int[4];
 
 		for (var i = 0; i < 4; i++)
 		{
-			runes[i] = Convert.ToInt32(a[i]);
+			runes[i] = Convert.ToInt32(runeList[i]);
 		}
 
 		p.SetRunes(runes);
@@ -1074,14 +1074,14 @@ public class GameController : NavigationController
 
 		var move = moves[0];
 
-		if (move.type == 1)
+		if (move.type == EngineMove.PAWN_MOVE)
 		{
 			var pawnMove = (EnginePawnMove)move;
 
 			platformTarget = pawnMove.toIndex;
 			StartCoroutine("ShowTap");
 		}
-		else if (move.type == 2)
+		else if (move.type == EngineMove.PLATFORM_MOVE)
 		{
 			var platformMove = (EnginePlatformMove)move;
 
@@ -1343,7 +1343,7 @@ public class GameController : NavigationController
 
 			var updateSolutionQueue = true;
 
-			if (Engines.Gravitron.Engine.gameBoard.solution[0].type == 2)
+			if (Engines.Gravitron.Engine.gameBoard.solution[0].type == EngineMove.PLATFORM_MOVE)
 			{
 				var solutionLastMove = (EnginePlatformMove)Engines.Gravitron.Engine.gameBoard.solution[0];
 
@@ -1388,7 +1388,7 @@ public class GameController : NavigationController
 
 			// Compare move to the next move in solution
 
-			if (EngineMove.IsEqual(move as EngineMove, Engines.Gravitron.Engine.gameBoard.solution[0]))
+			if (EngineMove.IsEqual(move, Engines.Gravitron.Engine.gameBoard.solution[0]))
 			{
 				// The player has correctly matched the move. Remove the solution move
 
@@ -1478,7 +1478,7 @@ public class GameController : NavigationController
 
 		var buttonGameObject = new GameObject("Back Button");
 
-		backButton = buttonGameObject.AddComponent<Prop_InterfaceButton>() as Prop_InterfaceButton;
+		backButton = buttonGameObject.AddComponent<Prop_InterfaceButton>();
 
 		buttonGameObject.transform.parent = transform;
 
@@ -1506,7 +1506,7 @@ public class GameController : NavigationController
 
 		buttonGameObject = new GameObject("Hint Button Glow");
 
-		hintButtonGlow = buttonGameObject.AddComponent<Prop_InterfaceSprite>() as Prop_InterfaceSprite;
+		hintButtonGlow = buttonGameObject.AddComponent<Prop_InterfaceSprite>();
 
 		hintButtonGlow.transform.parent = transform;
 		hintButtonGlow.renderer.material = boardMaterial;
@@ -1518,10 +1518,10 @@ public class GameController : NavigationController
 		hintButtonGlow.SetAtlasNameAtIndex("LumaLink/SolverUnAvailableGlow", 0);
 		hintButtonGlow.AutoPosition(-180.0f);
 
-		var a = hintButtonGlow.renderer.MaterialColorTo(new Color(0.5f, 0.5f, 0.5f, 0.0f), 1.0f, Prop_EasingEquations.EaseType.easeInOutQuad);
-		a.AnimationControl.loopCount = -1;
-		a.AnimationControl.loopType = Prop_AnimationControl.LoopType.PingPong;
-		a.deleteOnComplete = false;
+		var glowAnimator = hintButtonGlow.renderer.MaterialColorTo(new Color(0.5f, 0.5f, 0.5f, 0.0f), 1.0f, Prop_EasingEquations.EaseType.easeInOutQuad);
+		glowAnimator.AnimationControl.loopCount = -1;
+		glowAnimator.AnimationControl.loopType = Prop_AnimationControl.LoopType.PingPong;
+		glowAnimator.deleteOnComplete = false;
 
 		buttonGameObject.SetActiveRecursively(false);
 
@@ -1529,7 +1529,7 @@ public class GameController : NavigationController
 
 		buttonGameObject = new GameObject("Hint Button");
 
-		hintButton = buttonGameObject.AddComponent<Prop_InterfaceButton>() as Prop_InterfaceButton;
+		hintButton = buttonGameObject.AddComponent<Prop_InterfaceButton>();
 
 		hintButton.transform.parent = transform;
 
@@ -1551,7 +1551,7 @@ public class GameController : NavigationController
 
 		buttonGameObject = new GameObject("Next Button");
 
-		nextButton = buttonGameObject.AddComponent<Prop_InterfaceButton>() as Prop_InterfaceButton;
+		nextButton = buttonGameObject.AddComponent<Prop_InterfaceButton>();
 
 		nextButton.transform.parent = transform;
 
@@ -1566,11 +1566,11 @@ public class GameController : NavigationController
 
 		// Previous button
 
-		var rightButtonGameObject = Object.Instantiate(buttonGameObject) as GameObject;
-		rightButtonGameObject.transform.parent = transform;
-		rightButtonGameObject.name = "Previous Button";
+		var previousButtonGameObject = Object.Instantiate(buttonGameObject) as GameObject;
+		previousButtonGameObject.transform.parent = transform;
+		previousButtonGameObject.name = "Previous Button";
 
-		previousButton = rightButtonGameObject.GetComponent<Prop_InterfaceButton>() as Prop_InterfaceButton;
+		previousButton = previousButtonGameObject.GetComponent<Prop_InterfaceButton>();
 		previousButton.MethodToRun = "OnPreviousButtonPressed";
 
 		nextButton.UpdateMesh();
@@ -1591,7 +1591,7 @@ public class GameController : NavigationController
 
 		buttonGameObject.transform.parent = transform;
 
-		reloadButton = buttonGameObject.AddComponent<Prop_InterfaceButton>() as Prop_InterfaceButton;
+		reloadButton = buttonGameObject.AddComponent<Prop_InterfaceButton>();
 
 		reloadButton.ScriptToCall = gameObject;
 		reloadButton.MethodToRun = "OnReloadButtonPressed";
@@ -1633,7 +1633,7 @@ public class GameController : NavigationController
 
 		buttonGameObject.transform.parent = transform;
 
-		boardBackground = buttonGameObject.AddComponent<Prop_InterfaceNineSliceSprite>() as Prop_InterfaceNineSliceSprite;
+		boardBackground = buttonGameObject.AddComponent<Prop_InterfaceNineSliceSprite>();
 
 		boardBackground.SetAtlasNameAtIndex("LumaLink/GameBackground", 0);
 		boardBackground.TopLeftCap = new Vector2(2.0f, 2.0f);
@@ -1803,7 +1803,7 @@ public class GameController : NavigationController
 		hintButtonGlow.GetComponent<MeshRenderer>().enabled = true;
 	}
 
-	private void UpdateHintButton(bool toggle)
+	private void UpdateHintButton(bool solverMenuOpen)
 	{
 		if (hintButton == null)
 		{
@@ -1831,7 +1831,7 @@ public class GameController : NavigationController
 		}
 		else
 		{
-			if (toggle)
+			if (solverMenuOpen)
 			{
 				hintButton.SetAtlasNameAtIndex("LumaLink/SolverMenuExitOff", 0);
 				hintButton.SetAtlasNameAtIndex("LumaLink/SolverMenuExitOff", 1);
