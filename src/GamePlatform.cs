@@ -1,8 +1,8 @@
 /*
- * Builds one board tile with a base sprite, a box collider, a kinematic rigidbody and a gem slot
+ * Builds one board platform with a base sprite, a box collider, a kinematic rigidbody and a gem slot
  * on each of its four edges. Each slot holds an unlit gem sprite and a lit copy; PowerRunes shows
- * or hides the lit copies. Every tile pulses the alpha of its lit copies from one static phase,
- * which AdvanceRunePulse must move forward once per frame. Because the phase is shared, all tiles
+ * or hides the lit copies. Every platform pulses the alpha of its lit copies from one static phase,
+ * which AdvanceRunePulse must move forward once per frame. Because the phase is shared, all platforms
  * pulse in step.
  */
 using System;
@@ -71,7 +71,7 @@ public class GamePlatform : MonoBehaviour {
 	}
 	
 	public void SetLocation(int column, int row) {
-		// Centres the tile in its grid cell; column 2, row 1 gives (640, 384).
+		// Centres the platform in its grid cell; column 2, row 1 gives (640, 384).
 		transform.localPosition = new Vector3(column * tileSize + halfTileSize, row * tileSize + halfTileSize, -10f);
 	}
 	
