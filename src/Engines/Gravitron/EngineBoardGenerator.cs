@@ -77,7 +77,7 @@ namespace Engines.Gravitron
             EngineBoardSmartCleaner.FullClean();
         }
 
-        private static int WeightedSelectionTest(int[] weights)
+        private static int WeightedSelection(int[] weights)
         {
             int index = -1;
             int count = weights.Length;
@@ -167,7 +167,7 @@ namespace Engines.Gravitron
         {
             // Returns -1 only if every weight is zero; that matches no case and leaves the board
             // unchanged.
-            int selectedModification = WeightedSelectionTest(modWeights);
+            int selectedModification = WeightedSelection(modWeights);
             switch (selectedModification)
             {
                 case 0:
@@ -246,7 +246,7 @@ namespace Engines.Gravitron
         {
             for (int i = 0; i < 4; i++)
             {
-                p.runes[i] = WeightedSelectionTest(runeWeights);
+                p.runes[i] = WeightedSelection(runeWeights);
             }
         }
 

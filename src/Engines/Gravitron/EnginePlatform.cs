@@ -62,9 +62,9 @@ namespace Engines.Gravitron {
 			return hashTable;
 		}
 
-		public bool Compatible( int index, int runeType ) {
+		public bool Compatible( int slot, int runeType ) {
 			if( runeType == 0 ) { return false; }
-			return runes[index] == runeType;
+			return runes[slot] == runeType;
 		}
 	}
 }
