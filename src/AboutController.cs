@@ -2,7 +2,7 @@
  * Builds and runs a scrolling About screen: a back button, a scroll shadow and a scroll area that
  * holds one content tree with the title art, social link buttons, an options table and two
  * cross-promoted game cells. CreateInterface builds the whole tree once by calling
- * CreateInterfaceTarget, then scales it and sizes the scroll range. WillEnter and DidExit show and
+ * CreateAboutContent, then scales it and sizes the scroll range. WillEnter and DidExit show and
  * hide the widgets, and UpdateInterface re-fits them to the screen. Buttons call back into this
  * object by method-name strings. A successful purchase triggers a relayout after a short delay.
  */
@@ -55,18 +55,18 @@ public class AboutController : NavigationController
 	{
 		base.CreateInterface();
 		
-		Material overMaterial = Prop_MaterialManager.Instance.MaterialForKey("LumaLink");
+		Material common = Prop_MaterialManager.Instance.MaterialForKey("LumaLink");
 		
 		// For example, a 768-pixel-wide screen gives 0.5, which halves every layout coordinate
 		// below.
 		_scale = Screen.width / 1536f;
 		
-		_backButton = CreateBackButton(0,overMaterial);
-		_scrollShadow = CreateScrollShadow(overMaterial);
+		_backButton = CreateBackButton(0,common);
+		_scrollShadow = CreateScrollShadow(common);
 		// The shadow is created first so its height can be added to the scroll size below.
 		_scrollArea = CreateScrollArea();
 		
-		CreateInterfaceTarget();
+		CreateAboutContent();
 		
 		if (_aboutContent != null)
 		{
@@ -197,72 +197,72 @@ public class AboutController : NavigationController
 		col.center = new Vector3(388,0,0);
 		col.size = new Vector3(1030,246,0);
 		
-		Prop_InterfaceSprite l = CreateSprite("Label", cellTrans, label, mat);
-		l.transform.localPosition = new Vector3(112,0,-10);
+		Prop_InterfaceSprite labelSprite = CreateSprite("Label", cellTrans, label, mat);
+		labelSprite.transform.localPosition = new Vector3(112,0,-10);
 		
 		return cellTrans;
 	}
 	
 	
-	void CreateInterfaceTarget()
+	void CreateAboutContent()
 	{
 		// The restore row is left out on the Amazon market, and every later y position shifts up
 		// to fill its space.
 		bool showRestore = PropRunTime.CurrentMarket != PropMarket.AmazonMobile;
 		
-		Material overMaterial = Prop_MaterialManager.Instance.MaterialForKey("LumaLink");
+		Material common = Prop_MaterialManager.Instance.MaterialForKey("LumaLink");
 		
 		// The content is built with no parent. CreateInterface reparents it into the scroller
 		// afterwards.
 		_aboutContent = CreateType<Prop_InterfaceItem>("About Content", null);
 		
 		// About
-		Prop_InterfaceSprite about = CreateSprite("About Title", _aboutContent.transform, "LumaLink/AboutTitle", overMaterial);
+		Prop_InterfaceSprite about = CreateSprite("About Title", _aboutContent.transform, "LumaLink/AboutTitle", common);
 		// An x of 768 centres the title in the 1536-unit layout width, and each section is placed
 		// by y offsets from it.
 		about.transform.localPosition = new Vector3(768,-140,0);
 		
-		Prop_InterfaceSprite thruster = CreateSprite("About Thruster", about.transform, "LumaLink/AboutThruster", overMaterial);
+		Prop_InterfaceSprite thruster = CreateSprite("About Thruster", about.transform, "LumaLink/AboutThruster", common);
 		thruster.transform.localPosition = new Vector3(0,-497,0);
 		
 		// Link Bar
-		Prop_InterfaceSprite linkBar = CreateSprite("Link Bar", about.transform, "LumaLink/CellBackground", overMaterial);
+		Prop_InterfaceSprite linkBar = CreateSprite("Link Bar", about.transform, "LumaLink/CellBackground", common);
 		linkBar.transform.localPosition = new Vector3(0,-1005,0);
 		
-		Prop_InterfaceButton facebook = CreateButton("Facebook", linkBar.transform, "LumaLink/LinkFacebook", "LumaLink/LinkFacebook", "OnLinkFacebook", overMaterial);
+		Prop_InterfaceButton facebook = CreateButton("Facebook", linkBar.transform, "LumaLink/LinkFacebook", "LumaLink/LinkFacebook", "OnLinkFacebook", common);
 		facebook.transform.localPosition = new Vector3(-128,0,-10);
 		
-		Prop_InterfaceButton twitter = CreateButton("Twitter", linkBar.transform, "LumaLink/LinkTwitter", "LumaLink/LinkTwitter", "OnLinkTwitter", overMaterial);
+		Prop_InterfaceButton twitter = CreateButton("Twitter", linkBar.transform, "LumaLink/LinkTwitter", "LumaLink/LinkTwitter", "OnLinkTwitter", common);
 		twitter.transform.localPosition = new Vector3(128,0,-10);
 		
-		Prop_InterfaceButton visitSite = CreateButton("Visit Site", linkBar.transform, "LumaLink/LinkSite", "LumaLink/LinkSite", "OnLinkSite", overMaterial);
+		Prop_InterfaceButton visitSite = CreateButton("Visit Site", linkBar.transform, "LumaLink/LinkSite", "LumaLink/LinkSite", "OnLinkSite", common);
 		visitSite.transform.localPosition = new Vector3(376,0,-10);
 		
-		Prop_InterfaceButton youTube = CreateButton("You Tube", linkBar.transform, "LumaLink/LinkYouTube", "LumaLink/LinkYouTube", "OnLinkYouTube", overMaterial);
+		Prop_InterfaceButton youTube = CreateButton("You Tube", linkBar.transform, "LumaLink/LinkYouTube", "LumaLink/LinkYouTube", "OnLinkYouTube", common);
 		youTube.transform.localPosition = new Vector3(-376,0,-10);
 		
 		// Options
-		Prop_InterfaceSprite options = CreateSprite("Options Title", _aboutContent.transform, "LumaLink/OptionsTitle", overMaterial);
+		Prop_InterfaceSprite options = CreateSprite("Options Title", _aboutContent.transform, "LumaLink/OptionsTitle", common);
 		options.transform.localPosition = new Vector3(768,-1580,0);
 		
 		if (showRestore)
 		{
-			Transform restore = CreateTableCell("Restore Purchases", options.transform, "LumaLink/RestoreButtonOff", "LumaLink/RestoreButtonOn", "OnRestorePurchases", "LumaLink/RestorePurchasesLabel", overMaterial);
+			Transform restore = CreateTableCell("Restore Purchases", options.transform, "LumaLink/RestoreButtonOff", "LumaLink/RestoreButtonOn", "OnRestorePurchases", "LumaLink/RestorePurchasesLabel", common);
 			restore.localPosition = new Vector3(0,-285,-10);
 			
-			Transform reset = CreateTableCell("Reset Progress", options.transform, "LumaLink/ResetProgressButtonOff", "LumaLink/ResetProgressButtonOn", "OnResetProgress", "LumaLink/ResetProgressLabel", overMaterial);
+			Transform reset = CreateTableCell("Reset Progress", options.transform, "LumaLink/ResetProgressButtonOff", "LumaLink/ResetProgressButtonOn", "OnResetProgress", "LumaLink/ResetProgressLabel", common);
 			// Cells are 296 units apart (from -285 to -581), the same gap by which the Our Games
 			// title moves up when the restore row is absent.
 			reset.localPosition = new Vector3(0,-581,0);
 		}
 		else
 		{
-			Transform reset = CreateTableCell("Reset Progress", options.transform, "LumaLink/ResetProgressButtonOff", "LumaLink/ResetProgressButtonOn", "OnResetProgress", "LumaLink/ResetProgressLabel", overMaterial);
+			Transform reset = CreateTableCell("Reset Progress", options.transform, "LumaLink/ResetProgressButtonOff", "LumaLink/ResetProgressButtonOn", "OnResetProgress", "LumaLink/ResetProgressLabel", common);
 			reset.localPosition = new Vector3(0,-285,0);
 		}
 		
 		// Our Games
-		Prop_InterfaceSprite ourGames = CreateSprite("Our Games Title", _aboutContent.transform, "LumaLink/OurGamesTitle", overMaterial);
+		Prop_InterfaceSprite ourGames = CreateSprite("Our Games Title", _aboutContent.transform, "LumaLink/OurGamesTitle", common);
 		if (showRestore)
 		{
 			// The gap between 2594 and 2298 equals the 296-unit cell spacing used above.
@@ -293,7 +293,7 @@ public class AboutController : NavigationController
 		
 		for (int i=0; i<count; i++)
 		{
-			Transform game = CreateTableCell(names[i], ourGames.transform, icons[i], icons[i], methods[i], labels[i], overMaterial);
+			Transform game = CreateTableCell(names[i], ourGames.transform, icons[i], icons[i], methods[i], labels[i], common);
 			game.localPosition = new Vector3(0,yPos[i],0);
 		}
 		
@@ -360,7 +360,7 @@ public class AboutController : NavigationController
 		Flurry.LogEvent("m_About_AOKC", false);
 
 		// The store link depends on the current market, matching the icon choice in
-		// CreateInterfaceTarget.
+		// CreateAboutContent.
 		if (PropRunTime.CurrentMarket == PropMarket.AmazonMobile)
 		{
 			Application.OpenURL("http://amzn.to/AOCarnage");

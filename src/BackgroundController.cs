@@ -63,7 +63,7 @@ public class BackgroundController : MonoBehaviour
 	
 	void CreateInterface ()
 	{		
-		Material ScrollMaterial_1 = Prop_MaterialManager.Instance.MaterialForKey("LumaLink");
+		Material common = Prop_MaterialManager.Instance.MaterialForKey("LumaLink");
 		float scale = Screen.width / 1536.0f; // should be 0.5 due to sheet size on iPad
 		
 		// Background
@@ -80,7 +80,7 @@ public class BackgroundController : MonoBehaviour
 		backgroundImage.SetAtlasNameAtIndex("LumaLink/MenuBackground",0);
 		backgroundImage.UpdateMesh();
 		backgroundImage.AutoPosition(450.0f);
-		backgroundImage.renderer.sharedMaterial = ScrollMaterial_1;
+		backgroundImage.renderer.sharedMaterial = common;
 		
 		
 		// Navigation bar
@@ -97,6 +97,6 @@ public class BackgroundController : MonoBehaviour
 		navBar.SetAtlasNameAtIndex("LumaLink/NavigationBar",0);
 		navBar.UpdateMesh();
 		navBar.AutoPosition(-150.0f); // Mask button states from displaying through!
-		navBar.renderer.sharedMaterial = ScrollMaterial_1;
+		navBar.renderer.sharedMaterial = common;
 	}
 }

@@ -86,10 +86,10 @@ public class BaseController : MonoBehaviour
 	
 	protected Prop_InterfaceSprite CreateThrusterIcon(Material mat)
 	{	
-		GameObject btnObj = new GameObject("Thruster icon");
-		btnObj.transform.parent = transform;
+		GameObject iconObj = new GameObject("Thruster icon");
+		iconObj.transform.parent = transform;
 
-		Prop_InterfaceSprite thrustIcon = btnObj.AddComponent<Prop_InterfaceSprite>();
+		Prop_InterfaceSprite thrustIcon = iconObj.AddComponent<Prop_InterfaceSprite>();
 		thrustIcon.SetAtlasNameAtIndex ("LumaLink/ThrusterIcon",0);
 		thrustIcon.AnchorPoint = AnchorPoint.TopRight;
 		thrustIcon.VerAlignment = VerAlignment.Top;
@@ -105,20 +105,20 @@ public class BaseController : MonoBehaviour
 	
 	protected Prop_InterfaceNineSliceSprite CreateScrollShadow (Material mat)
 	{
-		GameObject lastCapsuleShadowObject = new GameObject("Scroll Shadow");
-		lastCapsuleShadowObject.transform.parent = transform;
-		Prop_InterfaceNineSliceSprite capsuleShadow = lastCapsuleShadowObject.AddComponent<Prop_InterfaceNineSliceSprite>();
-		capsuleShadow.renderer.material = mat;
-		capsuleShadow.Size = new Vector2(Screen.width*2,205);
-		capsuleShadow.AnchorPoint = AnchorPoint.BottomMiddle;
-		capsuleShadow.VerAlignment = VerAlignment.Bottom;
-		capsuleShadow.SetAtlasNameAtIndex("LumaLink/ScrollGradient",0);
-		capsuleShadow.TopLeftCap = new Vector2(10,100);
-		capsuleShadow.BottomRightCap = new Vector2(7,105);
-		capsuleShadow.UpdateMesh();
+		GameObject scrollShadowObject = new GameObject("Scroll Shadow");
+		scrollShadowObject.transform.parent = transform;
+		Prop_InterfaceNineSliceSprite scrollShadow = scrollShadowObject.AddComponent<Prop_InterfaceNineSliceSprite>();
+		scrollShadow.renderer.material = mat;
+		scrollShadow.Size = new Vector2(Screen.width*2,205);
+		scrollShadow.AnchorPoint = AnchorPoint.BottomMiddle;
+		scrollShadow.VerAlignment = VerAlignment.Bottom;
+		scrollShadow.SetAtlasNameAtIndex("LumaLink/ScrollGradient",0);
+		scrollShadow.TopLeftCap = new Vector2(10,100);
+		scrollShadow.BottomRightCap = new Vector2(7,105);
+		scrollShadow.UpdateMesh();
 
-		lastCapsuleShadowObject.transform.localScale = new Vector2(0.5f,Scale);
-		return capsuleShadow;
+		scrollShadowObject.transform.localScale = new Vector2(0.5f,Scale);
+		return scrollShadow;
 	}
 	
 	protected Prop_InterfaceScrollArea CreateScrollArea ()

@@ -166,11 +166,11 @@ public class QuickHelpController : MonoBehaviour
 		tpLeft.AnchorPoint = AnchorPoint.MiddleRight;
 		tpLeft.renderer.material = atlasMat;
 		
-		GameObject go2 = (GameObject)GameObject.Instantiate(go);
-		go2.name = "Right";
-		go2.transform.parent = touchPoint.transform;
-		go2.transform.localPosition = new Vector3(-10, 0, 0);
-		go2.transform.localScale = new Vector3(-1, 1, 1);
+		GameObject rightTouch = (GameObject)GameObject.Instantiate(go);
+		rightTouch.name = "Right";
+		rightTouch.transform.parent = touchPoint.transform;
+		rightTouch.transform.localPosition = new Vector3(-10, 0, 0);
+		rightTouch.transform.localScale = new Vector3(-1, 1, 1);
 		
 		touchPoint.transform.parent = hand.transform;
 		touchPoint.transform.localPosition = new Vector3(0, 115, 5);
@@ -207,7 +207,7 @@ public class QuickHelpController : MonoBehaviour
 		quitButton.SetAtlasNameAtIndex("LumaLink/TutorialQuitOn", 2);
 		quitButton.renderer.material = atlasMat;
 		
-		float boardAspect = (float)(columns * tileSize) / (rows * tileSize);
+		float boardAspect = (columns * tileSize) / (rows * tileSize);
 		float boxAspect = BackgroundController.instance.boardRect.width / BackgroundController.instance.boardRect.height;
 		
 		if(boardAspect > boxAspect || Mathf.Approximately(boardAspect, boxAspect))

@@ -289,16 +289,16 @@ public class SolverMenuController : MonoBehaviour
 		
 		totalHeight += _buyContainerSprite.Height;
 		
-		Vector2 boardSize = BackgroundController.instance.boardRect.center;
+		Vector2 boardCenter = BackgroundController.instance.boardRect.center;
 		
 		if(solversAvailable > 0)
 		{
-			_useSolverContainer.transform.localPosition = new Vector3(boardSize.x, boardSize.y + totalHeight * 0.5f, -110f);
-			_acquireSolverContainer.transform.localPosition = new Vector3(boardSize.x, _useSolverContainer.transform.localPosition.y - _useSolverContainer.GetComponent<Prop_InterfaceNineSliceSprite>().Height, -110f);
+			_useSolverContainer.transform.localPosition = new Vector3(boardCenter.x, boardCenter.y + totalHeight * 0.5f, -110f);
+			_acquireSolverContainer.transform.localPosition = new Vector3(boardCenter.x, _useSolverContainer.transform.localPosition.y - _useSolverContainer.GetComponent<Prop_InterfaceNineSliceSprite>().Height, -110f);
 		}
 		else
 		{
-			_acquireSolverContainer.transform.localPosition = new Vector3(boardSize.x, boardSize.y + totalHeight * 0.5f, -110f);
+			_acquireSolverContainer.transform.localPosition = new Vector3(boardCenter.x, boardCenter.y + totalHeight * 0.5f, -110f);
 		}
 	}
 	
