@@ -93,36 +93,36 @@ public class DailyBundler : MonoBehaviour
 			}
 			
 			int daysInMonth = DateTime.DaysInMonth(year,month);
-			int fivesNeeded = daysInMonth/2;
-			int sixesNeeded = daysInMonth-fivesNeeded;
+			int evenDays = daysInMonth/2;
+			int oddDays = daysInMonth-evenDays;
 			
 			// Quick count up of hopeful puzzle pack sizes
-			if (fiveList.Count < sixesNeeded)
+			if (fiveList.Count < oddDays)
 			{
 				Debug.Log("Need more 5 move puzzles!");
 				return;
 			}
-			else if (sixList.Count < fivesNeeded)
+			else if (sixList.Count < evenDays)
 			{
 				Debug.Log("Need more 6 move puzzles!");
 				return;
 			}
-			else if (sevenList.Count < sixesNeeded)
+			else if (sevenList.Count < oddDays)
 			{
 				Debug.Log("Need more 7 move puzzles!");
 				return;
 			}
-			else if (eightList.Count < fivesNeeded)
+			else if (eightList.Count < evenDays)
 			{
 				Debug.Log("Need more 8 move puzzles!");
 				return;
 			}
-			else if (nineList.Count < sixesNeeded)
+			else if (nineList.Count < oddDays)
 			{
 				Debug.Log("Need more 9 move puzzles!");
 				return;
 			}
-			else if (tenList.Count < fivesNeeded)
+			else if (tenList.Count < evenDays)
 			{
 				Debug.Log("Need more 10 move puzzles!");
 				return;
