@@ -76,9 +76,9 @@ public class DailyContentLoader : MonoBehaviour
 			yield break;
 		}
 
-		Hashtable cachedHash = (DailyFeedCache.Length > 0) ? cachedHash = MiniJsonExtensions.hashtableFromJson((string)DailyFeedCache) : null;
+		Hashtable cachedHash = (DailyFeedCache.Length > 0) ? MiniJsonExtensions.hashtableFromJson(DailyFeedCache) : null;
 		
-		Hashtable newHash = MiniJsonExtensions.hashtableFromJson((string)www.text);
+		Hashtable newHash = MiniJsonExtensions.hashtableFromJson(www.text);
 
 		if (cachedHash != null && !cachedHash.ContainsKey("date"))
 		{

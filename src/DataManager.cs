@@ -322,8 +322,8 @@ public class DataManager {
 			if (selectedPack != 0) {
 				Dictionary<string, string> movesParams = new Dictionary<string, string>();
 				// With perfect 8 and 11 moves, "3" is logged.
-				int num = e.MoveCount - puzzle.perfect;
-				movesParams.Add("Results", num.ToString());
+				int movesOverPerfect = e.MoveCount - puzzle.perfect;
+				movesParams.Add("Results", movesOverPerfect.ToString());
 				Flurry.LogEventWithParameters("g_MovesOverPerfect", movesParams, false);
 				
 				if (isFirstWin) {

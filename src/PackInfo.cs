@@ -17,7 +17,7 @@ public static class MyExtensions {
 }
 
 public class PackInfo {
-    public string packName; // the name of the puzzle on disk (without the .txt extension)
+    public string packName; // the name of the pack on disk (without the .txt extension)
     public List<PuzzleInfo> packData;
     public bool locked;
     public PackStatus status;
@@ -62,7 +62,7 @@ public class PackInfo {
         return packInfo;
     }
 
-    // data should be my packInfo hashtable
+    // hashTable should be my packInfo hashtable
     public void Load(Hashtable hashTable) {
         packName = System.Convert.ToString(hashTable["n"]);
         ArrayList puzzleInfoArray = (ArrayList)hashTable["d"];

@@ -27,13 +27,13 @@ public class SessionReportController : MonoBehaviour {
                     RaterLevelInfo info = sessionInfo.levelInfos[levelKey];
                     // Level names must begin with an integer followed by '_' or by nothing at all;
                     // for example "12_a" gives 12. Any other prefix makes Convert throw.
-                    int levelPoints = System.Convert.ToInt32(levelKey.Split('_')[0]);
-                    int moveCount = info.moveCounts.Count;
+                    int perfectMoves = System.Convert.ToInt32(levelKey.Split('_')[0]);
+                    int completionCount = info.moveCounts.Count;
                     // With no recorded completions, these values are written unchanged as
                     // int.MaxValue and int.MinValue.
                     int minMoves = int.MaxValue;
                     int maxMoves = int.MinValue;
-                    for (int i = 0; i < moveCount; i++)
+                    for (int i = 0; i < completionCount; i++)
                     {
                         if (info.moveCounts[i] > maxMoves)
                         {
@@ -44,7 +44,7 @@ public class SessionReportController : MonoBehaviour {
                             minMoves = info.moveCounts[i];
                         }
                     }
-                    string line = string.Format("{0}, {1}, {2}, {3}, {4}, {5}", levelKey, levelPoints, minMoves, maxMoves, moveCount, info.rating);
+                    string line = string.Format("{0}, {1}, {2}, {3}, {4}, {5}", levelKey, perfectMoves, minMoves, maxMoves, completionCount, info.rating);
                     writer.WriteLine(line);
                 }
             }
